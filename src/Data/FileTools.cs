@@ -320,8 +320,8 @@ namespace CPS_NoneDisplay.Data
                 }
                 xr.Close();
                 // Copies the staged values field by field into the caller's object, so references
-                // the rest of the program holds to dat and its parts stay valid. Fields not listed
-                // keep their current values in `dat`.
+                // the rest of the program holds to dat and its parts stay valid. Every field parsed
+                // above is copied.
                 if (bReadortls)
                 {
                     //将临时区的数据读入到设置文件中：
@@ -333,7 +333,7 @@ namespace CPS_NoneDisplay.Data
                     dat.intercomBasicInfo.NetworkSet = datTmp.intercomBasicInfo.NetworkSet;
                     dat.intercomBasicInfo.SwitchPlatform = datTmp.intercomBasicInfo.SwitchPlatform;
                     dat.intercomBasicInfo.EarphoneVolume = datTmp.intercomBasicInfo.EarphoneVolume;
-                   
+                    dat.intercomBasicInfo.SpkVolume = datTmp.intercomBasicInfo.SpkVolume;
                     dat.intercomBasicInfo.VolumnAuto = datTmp.intercomBasicInfo.VolumnAuto;
                     //模拟基本信息读取
                     dat.anaBasicInfo.Scan = datTmp.anaBasicInfo.Scan;
@@ -365,7 +365,10 @@ namespace CPS_NoneDisplay.Data
                     dat.radioFuncSetInfo.BackLightLv = datTmp.radioFuncSetInfo.BackLightLv;
                     dat.radioFuncSetInfo.MainChSelect = datTmp.radioFuncSetInfo.MainChSelect;
                     dat.radioFuncSetInfo.SimSwitch = datTmp.radioFuncSetInfo.SimSwitch;
-                   
+                    dat.radioFuncSetInfo.PowerOnDefaultPlatform = datTmp.radioFuncSetInfo.PowerOnDefaultPlatform;
+                    dat.radioFuncSetInfo.NowPlatform = datTmp.radioFuncSetInfo.NowPlatform;
+                    dat.radioFuncSetInfo.TimeZone = datTmp.radioFuncSetInfo.TimeZone;
+                    dat.radioFuncSetInfo.PTTTone = datTmp.radioFuncSetInfo.PTTTone;
                     //信道参数
                     for (int i = 0; i < dat.channelInfo.Length; i++)
                     {

@@ -17,7 +17,8 @@ namespace CPS_NoneDisplay.Data
         WRITECODESUCCESS,
         WRITECODEFAIL,
         READCODESUCCESS,
-        READCODEFAIL
+        READCODEFAIL,
+        ILLEAGE_PORT
     }
 
     /// <summary>

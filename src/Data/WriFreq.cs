@@ -248,6 +248,10 @@ namespace CPS_NoneDisplay.Data
             flagTransmitting = true;
             try
             {
+                if (!ConfigComPort(FormMain.portName))
+                {
+                    return RESULT_STATE.ILLEAGE_PORT;
+                }
                 if (opDir == WRIFREQ_DIR.DIR_READ)
                 {
                     // Read order: handshake, model, password, settings, factory code, end. The
@@ -384,6 +388,10 @@ namespace CPS_NoneDisplay.Data
                 // receive buffer, is reported as ILLEGAL_DATA.
                 return RESULT_STATE.ILLEGAL_DATA;
             }
+            finally
+            {
+                CloseComPort();
+            }
         }
 
         /// <summary>
@@ -401,6 +409,10 @@ namespace CPS_NoneDisplay.Data
             flagTransmitting = true;
             try
             {
+                if (!ConfigComPort(FormMain.portName))
+                {
+                    return RESULT_STATE.ILLEAGE_PORT;
+                }
                 if (opDir == WRIFREQ_DIR.DIR_WRITE)
                 {
 
@@ -453,6 +465,10 @@ namespace CPS_NoneDisplay.Data
             catch
             {
                 return RESULT_STATE.ILLEGAL_DATA;
+            }
+            finally
+            {
+                CloseComPort();
             }
         }
 
@@ -1838,8 +1854,8 @@ namespace CPS_NoneDisplay.Data
                 (byte)(appData.radioBasicSetInfo.StartUpVoice);
             bufDataApplication[RADIOBASICSETOFFSET + 6] =
                 (byte)(appData.radioBasicSetInfo.MenuVoice);
-            // Always written as 1; LanguageMenu from appData is not used here.
-            bufDataApplication[RADIOBASICSETOFFSET + 7] = 1;
+            bufDataApplication[RADIOBASICSETOFFSET + 7] =
+                (byte)(appData.radioBasicSetInfo.LanguageMenu);
             #endregion
 
             #region 电台功能设置
