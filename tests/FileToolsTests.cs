@@ -26,11 +26,7 @@ namespace CPS_NoneDisplay.Tests
             DataApplication opened = new DataApplication();
             Assert.True(new FileTools().read(path, opened));
 
-            object[] expected = TestData.Parts(saved), actual = TestData.Parts(opened);
-            for (int i = 0; i < expected.Length; i++)
-            {
-                TestData.AssertSame(expected[i], actual[i]);
-            }
+            TestData.AssertSameParts(saved, opened);
             Assert.Equal("ACC-7", FormMain.writeCode);
             Assert.True(FormMain.loginFlg);
             Assert.Equal("secret", FormMain.writePWD);

@@ -57,17 +57,17 @@ namespace CPS_NoneDisplay.Tests
             using (FormProgressBar bar = new FormProgressBar(data, dir, codeOnly))
             {
                 bar.ShowDialog();
-                read = bar.wriFreq.bufForData;
+                lastRead = bar.wriFreq.bufForData;
                 return bar.Result;
             }
         }
 
-        static DataApplication read;
+        static DataApplication lastRead;
 
         static DataApplication Read()
         {
             Assert.Equal(RESULT_STATE.SUCCESS, Run(new DataApplication(), WRIFREQ_DIR.DIR_READ));
-            return read;
+            return lastRead;
         }
 
         static void AssertSame(DataApplication expected, DataApplication actual, params Func<DataApplication, object>[] parts)
@@ -93,9 +93,7 @@ namespace CPS_NoneDisplay.Tests
                 FormMain.writeCode = "";
                 FormMain.writePWD = "";
                 DataApplication read = Read();
-                object[] expected = TestData.Parts(written), actual = TestData.Parts(read);
-                for (int i = 0; i < expected.Length; i++)
-                    TestData.AssertSame(expected[i], actual[i], notKept);
+                TestData.AssertSameParts(written, read, notKept);
                 Assert.Equal(0, read.radioBasicSetInfo.LanguageMenu);
                 Assert.Equal(1, FormMain.Platform);
                 Assert.Equal("V2.07", FormMain.Version);
@@ -104,7 +102,7 @@ namespace CPS_NoneDisplay.Tests
                 Assert.Equal("pw9", FormMain.writePWD);
             }
         }
-    
+
         [Fact]
         public void NetAndAnaWritesChangeOnlyTheirParts()
         {

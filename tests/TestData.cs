@@ -46,6 +46,13 @@ namespace CPS_NoneDisplay.Tests
             return data;
         }
 
+        public static void AssertSameParts(DataApplication expected, DataApplication actual, params string[] skip)
+        {
+            object[] expectedParts = Parts(expected), actualParts = Parts(actual);
+            for (int i = 0; i < expectedParts.Length; i++)
+                AssertSame(expectedParts[i], actualParts[i], skip);
+        }
+
         public static void AssertSame(object expected, object actual, params string[] skip)
         {
             foreach (PropertyInfo property in expected.GetType().GetProperties())
