@@ -1,6 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Threading;
+using System.Threading.Tasks;
 using CPS_NoneDisplay.Data;
 using Xunit;
 
@@ -163,6 +165,20 @@ namespace CPS_NoneDisplay.Tests
                 Assert.Equal(RESULT_STATE.ILLEAGE_PWD, Run(new DataApplication(), WRIFREQ_DIR.DIR_READ));
                 FormMain.Password = "1234";
                 Assert.Equal(RESULT_STATE.SUCCESS, Run(new DataApplication(), WRIFREQ_DIR.DIR_WRITE));
+            }
+        }
+
+        [Fact]
+        public async Task SessionRunsAfterTheRetryTimerHasRunOut()
+        {
+            using (new Radio("--platform BND"))
+            {
+                FormMain.Platform = 0;
+                WriFreq wriFreq = new WriFreq(new MySerialPort(), new DataApplication(), WRIFREQ_DIR.DIR_READ);
+                Thread.Sleep(2500);
+                Task<RESULT_STATE> session = Task.Run(() => wriFreq.DoIt());
+                Assert.Same(session, await Task.WhenAny(session, Task.Delay(30000)));
+                Assert.Equal(RESULT_STATE.SUCCESS, await session);
             }
         }
 

@@ -41,6 +41,7 @@ namespace CPS_NoneDisplay.Tests
             data.channelInfo[0].ChName = "信道Ch1";
             data.channelInfo[0].RxFreq = "438.500000";
             data.channelInfo[0].TxFreq = "439.500000";
+            data.channelInfo[0].FreqErrFrequency = "5.000000";
             data.channelInfo[0].RxCtsDcs = "88.5";
             data.channelInfo[0].TxCtsDcs = "D023N";
             return data;

@@ -196,6 +196,7 @@ namespace CPS_NoneDisplay.Data
         public bool read(string path, DataApplication dat)
         {
             DataApplication datTmp = new DataApplication();
+            XmlReader xr = null;
             try
             {
                 // Next channel slot to fill. It counts "信道数据" elements in file order.
@@ -203,7 +204,7 @@ namespace CPS_NoneDisplay.Data
                 // Set only when the root element name is seen. Without it nothing is copied into
                 // `dat`, yet the method still returns true.
                 bool bReadortls = false;
-                XmlReader xr = XmlReader.Create(path);
+                xr = XmlReader.Create(path);
                 while (xr.Read())
                 {
                     // Matches on node name alone, so start and end tags both land here. Elements
@@ -407,6 +408,8 @@ namespace CPS_NoneDisplay.Data
             }
             catch
             {
+                // A file that fails part way is closed here, so it can be saved over at once.
+                if (xr != null) xr.Close();
                 return false;
             }
         }

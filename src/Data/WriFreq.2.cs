@@ -109,8 +109,8 @@ namespace CPS_NoneDisplay.Data
         public event RWState rwstate;
         /// <summary>
         /// In read mode, device data is decoded into a fresh DataApplication. In write mode, the
-        /// caller's data is both the source and bufForData. The timer starts immediately, so a
-        /// transfer should follow construction.
+        /// caller's data is both the source and bufForData. The timer starts immediately; DoIt and
+        /// DoIt3 start it again and stop it when they end.
         /// </summary>
         public WriFreq(MySerialPort sP, DataApplication data, WRIFREQ_DIR dir)
         {
@@ -172,6 +172,7 @@ namespace CPS_NoneDisplay.Data
             Traversal_flg = false;
             Traversal_num = CurrentPortIdx;
             flagTransmitting = true;
+            timer.Start();
             try
             {
                 if (opDir == WRIFREQ_DIR.DIR_READ)
@@ -306,6 +307,10 @@ namespace CPS_NoneDisplay.Data
             {
                 return RESULT_STATE.ILLEGAL_DATA;
             }
+            finally
+            {
+                timer.Stop();
+            }
         }
         /// <summary>
         /// This path is for code access only. In write mode it performs a handshake and checks
@@ -318,6 +323,7 @@ namespace CPS_NoneDisplay.Data
             Traversal_flg = false;
             Traversal_num = CurrentPortIdx;
             flagTransmitting = true;
+            timer.Start();
             try
             {
                 if (opDir == WRIFREQ_DIR.DIR_WRITE)
@@ -364,6 +370,10 @@ namespace CPS_NoneDisplay.Data
             catch
             {
                 return RESULT_STATE.ILLEGAL_DATA;
+            }
+            finally
+            {
+                timer.Stop();
             }
         }
         #endregion
@@ -447,10 +457,11 @@ namespace CPS_NoneDisplay.Data
                             }
                         case STATE.STATE_PWD2:
                             {
-                                // Reply framing is in two stages. First the 6-byte header is found
-                                // by its two start bytes, and byte 5 gives the payload length.
+                                // Reply framing is in two stages. First, once six bytes are
+                                // buffered, the 6-byte header is found by its two start bytes,
+                                // and byte 5 gives the payload length.
                                 // Stray bytes before the header are dropped one at a time.
-                                if (sp.IsOpen && !sppd && sp.BytesToRead > 0)
+                                if (sp.IsOpen && !sppd && sp.BytesToRead >= 6)
                                 {
                                     sp.Read(bufForReceiveData, 0, 1);
                                     if (bufForReceiveData[0] != 0x53)
@@ -547,7 +558,7 @@ namespace CPS_NoneDisplay.Data
                             break;
                         case STATE.STATE_PWD4:
                             {
-                                if (sp.IsOpen && !sppd && sp.BytesToRead > 0)
+                                if (sp.IsOpen && !sppd && sp.BytesToRead >= 6)
                                 {
                                     sp.Read(bufForReceiveData, 0, 1);
                                     if (bufForReceiveData[0] != 0x53)
@@ -627,7 +638,7 @@ namespace CPS_NoneDisplay.Data
                             break;
                         case STATE.STATE_MODEL2:
                             {
-                                if (sp.IsOpen && !sppd && sp.BytesToRead > 0)
+                                if (sp.IsOpen && !sppd && sp.BytesToRead >= 6)
                                 {
                                     sp.Read(bufForReceiveData, 0, 1);
                                     if (bufForReceiveData[0] != 0x53)
@@ -727,7 +738,7 @@ namespace CPS_NoneDisplay.Data
                             break;
                         case STATE.STATE_MODEL4:
                             {
-                                if (sp.IsOpen && !sppd && sp.BytesToRead > 0)
+                                if (sp.IsOpen && !sppd && sp.BytesToRead >= 6)
                                 {
                                     sp.Read(bufForReceiveData, 0, 1);
                                     if (bufForReceiveData[0] != 0x53)
@@ -869,7 +880,7 @@ namespace CPS_NoneDisplay.Data
                         case STATE.STATE_READ4:
                             {
                                 Thread.Sleep(40);
-                                if (sp.IsOpen && !sppd && sp.BytesToRead > 0)
+                                if (sp.IsOpen && !sppd && sp.BytesToRead >= 6)
                                 {
                                     sp.Read(bufForReceiveData, 0, 1);
                                     if (bufForReceiveData[0] != 0x53)
@@ -991,7 +1002,7 @@ namespace CPS_NoneDisplay.Data
                         case STATE.STATE_WRITE4:
                             {
                                 Thread.Sleep(40);
-                                if (sp.IsOpen && !sppd && sp.BytesToRead > 0)
+                                if (sp.IsOpen && !sppd && sp.BytesToRead >= 6)
                                 {
                                     sp.Read(bufForReceiveData, 0, 1);
                                     if (bufForReceiveData[0] != 0x53)
@@ -1144,6 +1155,7 @@ namespace CPS_NoneDisplay.Data
                             break;
                         case STATE.STATE_WRITECODE4:
                             {
+                                Thread.Sleep(500);
                                 if (sp.BytesToRead >= 4)
                                 {
                                     sp.Read(bufForReceiveData, 0, sp.BytesToRead);
@@ -1180,6 +1192,7 @@ namespace CPS_NoneDisplay.Data
                             break;
                         case STATE.STATE_WRITECODE6:
                             {
+                                Thread.Sleep(500);
                                 if (sp.BytesToRead >= 4)
                                 {
                                     sp.Read(bufForReceiveData, 0, sp.BytesToRead);
@@ -1207,6 +1220,7 @@ namespace CPS_NoneDisplay.Data
                             break;
                         case STATE.STATE_WRITECODE12:
                             {
+                                Thread.Sleep(500);
                                 if ((sp.BytesToRead >= 4))
                                 {
                                     sp.Read(bufForReceiveData, 0, sp.BytesToRead);
@@ -1450,6 +1464,9 @@ namespace CPS_NoneDisplay.Data
                     {
                         flagTransmitting = false;//错误帧超过次数
                     }
+                    // Cleared so that a later step or transfer, which raises flagTransmitting
+                    // again, is not held by it.
+                    flagRetry = false;
                 }
                 else
                 {
@@ -1873,11 +1890,12 @@ namespace CPS_NoneDisplay.Data
             uint temp = 0;
             try
             {
-                // The text is MHz and is converted to little-endian Hz. "438.5" becomes 438500000,
-                // stored as A0 D0 22 1A. Text that does not parse (including empty) becomes 0xFF
-                // x4, which caculateFreq reads back as an empty slot.
+                // The text is MHz and is converted to little-endian Hz, rounded to the nearest Hz.
+                // "438.5" becomes 438500000, stored as A0 D0 22 1A. Text that does not parse
+                // (including empty) becomes 0xFF x4, which caculateFreq reads back as an empty
+                // slot.
                 double temp2 = double.Parse(freq);
-                temp = (uint)(temp2 * 1000000);
+                temp = (uint)Math.Round(temp2 * 1000000);
                 ret[3] = (byte)(temp >> 24);
                 ret[2] = (byte)(temp >> 16);
                 ret[1] = (byte)(temp >> 8);
@@ -2000,16 +2018,15 @@ namespace CPS_NoneDisplay.Data
             // parse, for example an empty RxFreq.
             if (bytef[0] != 0xff)
             {
-                // The four bytes are little-endian Hz. The point is placed after the first three
-                // digits, so 438500000 becomes "438.500000". A value with fewer than three digits
-                // makes Insert throw, and the empty string is returned.
+                // The four bytes are little-endian Hz, shown as MHz with six decimals, so 438500000
+                // becomes "438.500000" and 5000000 "5.000000".
                 freq = bytef[3];
                 freq = (freq << 8) | bytef[2];
                 freq = (freq << 8) | bytef[1];
                 freq = (freq << 8) | bytef[0];
                 try
                 {
-                    info = (freq).ToString().Insert(3, ".");
+                    info = (freq / 1000000) + "." + (freq % 1000000).ToString("D6");
                 }
                 catch
                 {
@@ -2120,20 +2137,20 @@ namespace CPS_NoneDisplay.Data
                 total += (ushort)(((dat[0] >> 4) & 0x0F) * 10);
                 total += (ushort)(dat[0] & 0x0F);
                 ret = total.ToString();
-                String tem = inverted ? "DI" : "DN";
-                // The code is padded to three digits. 0x23, 0x80 gives 23 and then "DN023", which
+                String tem = inverted ? "I" : "N";
+                // The code is padded to three digits. 0x23, 0x80 gives 23 and then "D023N", which
                 // matches the five-character form caculateSubAudio accepts.
                 if (ret.Length == 2)
                 {
-                    ret = tem + "0" + ret;
+                    ret = "D0" + ret + tem;
                 }
                 else if (ret.Length == 1)
                 {
-                    ret = tem + "00" + ret;
+                    ret = "D00" + ret + tem;
                 }
                 else
                 {
-                    ret = tem + ret;
+                    ret = "D" + ret + tem;
                 }
                 return ret;
             }

@@ -188,7 +188,7 @@ namespace CPS_NoneDisplay.Data
             }
             // The port list is captured once, at construction.
             Ports = SerialPort.GetPortNames(); //初始化获取串口设备名称
-            // The timer starts here, so retry ticks run from construction, not from DoIt.
+            // The timer starts here; DoIt and DoIt3 start it again and stop it when they end.
             TimerInit(); //初始化定时器
         }
 
@@ -246,6 +246,7 @@ namespace CPS_NoneDisplay.Data
             Traversal_flg = false;
             Traversal_num = CurrentPortIdx;
             flagTransmitting = true;
+            timer.Start();
             try
             {
                 if (!ConfigComPort(FormMain.portName))
@@ -391,6 +392,7 @@ namespace CPS_NoneDisplay.Data
             finally
             {
                 CloseComPort();
+                timer.Stop();
             }
         }
 
@@ -407,6 +409,7 @@ namespace CPS_NoneDisplay.Data
             Traversal_flg = false;
             Traversal_num = CurrentPortIdx;
             flagTransmitting = true;
+            timer.Start();
             try
             {
                 if (!ConfigComPort(FormMain.portName))
@@ -469,6 +472,7 @@ namespace CPS_NoneDisplay.Data
             finally
             {
                 CloseComPort();
+                timer.Stop();
             }
         }
 
@@ -553,12 +557,12 @@ namespace CPS_NoneDisplay.Data
                             flagRetry = false;
                             break;
                         case STATE.STATE_PWD2://验证是否正确
-                            // A frame is taken in two passes. The first pass reads the two header
-                            // bytes and the four after them, the last of which is the length, and
-                            // sets sppd. Later passes skip this and wait until packetPageLen more
-                            // bytes are buffered. A byte other than 0x53 is dropped, so stray
+                            // A frame is taken in two passes. The first pass waits until six bytes
+                            // are buffered, reads the two header bytes and the four after them,
+                            // the last of which is the length, and sets sppd. Later passes skip
+                            // this and wait until packetPageLen more bytes are buffered. A byte other than 0x53 is dropped, so stray
                             // bytes before a frame are skipped one per pass.
-                            if (sp.IsOpen && sppd == false && sp.BytesToRead > 0)
+                            if (sp.IsOpen && sppd == false && sp.BytesToRead >= 6)
                             {
                                 sp.Read(bufForReceiveData, 0, 1);
                                 if (bufForReceiveData[0] != 0x53)
@@ -652,7 +656,7 @@ namespace CPS_NoneDisplay.Data
                             flagRetry = false;
                             break;
                         case STATE.STATE_PWD4://验证是否正确
-                            if (sp.IsOpen && sppd == false && sp.BytesToRead > 0)
+                            if (sp.IsOpen && sppd == false && sp.BytesToRead >= 6)
                             {
                                 sp.Read(bufForReceiveData, 0, 1);
                                 if (bufForReceiveData[0] != 0x53)
@@ -728,7 +732,7 @@ namespace CPS_NoneDisplay.Data
                             flagRetry = false;
                             break;
                         case STATE.STATE_MODEL2://验证是否正确
-                            if (sp.IsOpen && sppd == false && sp.BytesToRead > 0)
+                            if (sp.IsOpen && sppd == false && sp.BytesToRead >= 6)
                             {
                                 sp.Read(bufForReceiveData, 0, 1);
                                 if (bufForReceiveData[0] != 0x53)
@@ -815,7 +819,7 @@ namespace CPS_NoneDisplay.Data
                             flagRetry = false;
                             break;
                         case STATE.STATE_MODEL4://验证是否正确
-                            if (sp.IsOpen && sppd == false && sp.BytesToRead > 0)
+                            if (sp.IsOpen && sppd == false && sp.BytesToRead >= 6)
                             {
                                 sp.Read(bufForReceiveData, 0, 1);
                                 if (bufForReceiveData[0] != 0x53)
@@ -956,7 +960,7 @@ namespace CPS_NoneDisplay.Data
                             break;
                         case STATE.STATE_READ4://接受数据
                             Thread.Sleep(40);
-                            if (sp.IsOpen && sppd == false && sp.BytesToRead > 0)
+                            if (sp.IsOpen && sppd == false && sp.BytesToRead >= 6)
                             {
                                 sp.Read(bufForReceiveData, 0, 1);
                                 if (bufForReceiveData[0] != 0x53)
@@ -1066,7 +1070,7 @@ namespace CPS_NoneDisplay.Data
                             break;
                         case STATE.STATE_WRITE4:
                             Thread.Sleep(40);
-                            if (sp.IsOpen && sppd == false && sp.BytesToRead > 0)
+                            if (sp.IsOpen && sppd == false && sp.BytesToRead >= 6)
                             {
                                 sp.Read(bufForReceiveData, 0, 1);
                                 if (bufForReceiveData[0] != 0x53)
@@ -1233,8 +1237,9 @@ namespace CPS_NoneDisplay.Data
                             flagRetry = false;
                             break;
                         case STATE.STATE_WRITECODE4: //验证是否正确
-                            // Unlike STATE_WRITECODE2 there is no sleep here, so the reply is
-                            // taken as soon as four bytes are buffered.
+                            // As in STATE_WRITECODE2, the wait lets the whole reply, line ending
+                            // included, arrive before it is read.
+                            Thread.Sleep(500);
                             if (sp.BytesToRead >= 4)
                             {
                                 sp.Read(bufForReceiveData, 0, sp.BytesToRead);
@@ -1271,6 +1276,7 @@ namespace CPS_NoneDisplay.Data
                             flagRetry = false;
                             break;
                         case STATE.STATE_WRITECODE6: //验证是否正确
+                            Thread.Sleep(500);
                             if (sp.BytesToRead >= 4)
                             {
                                 sp.Read(bufForReceiveData, 0, sp.BytesToRead);
@@ -1299,6 +1305,7 @@ namespace CPS_NoneDisplay.Data
                             flagRetry = false;
                             break;
                         case STATE.STATE_WRITECODE12: //验证是否正确
+                            Thread.Sleep(500);
                             if (sp.BytesToRead >= 4)
                             {
                                 sp.Read(bufForReceiveData, 0, sp.BytesToRead);
@@ -1529,8 +1536,9 @@ namespace CPS_NoneDisplay.Data
             return false;
         }
         /// <summary>
-        /// Runs on a thread-pool thread every 600 ms from construction onward, alongside whichever
-        /// worker loop is active, and shares its fields.
+        /// Runs on a thread-pool thread every 600 ms from construction until DoIt or DoIt3 ends,
+        /// and again while either runs, alongside whichever worker loop is active, and shares its
+        /// fields.
         /// </summary>
         private void Timer_Elapsed(object sender, ElapsedEventArgs e)
         {
@@ -1555,6 +1563,9 @@ namespace CPS_NoneDisplay.Data
                     {
                         flagTransmitting = false;
                     }
+                    // Cleared so that a later step or session, which raises flagTransmitting
+                    // again, is not held by it.
+                    flagRetry = false;
                 }
                 else
                 {
@@ -2015,10 +2026,10 @@ namespace CPS_NoneDisplay.Data
             try
             {
                 double onlyfreq = Double.Parse(freq);
-                // Frequency text is in MHz and goes out as whole Hz, low byte first; the cast
-                // truncates toward zero. "438.500" gives 438500000 = 0x1A22FAA0, stored A0 FA 22
+                // Frequency text is in MHz and goes out as whole Hz, low byte first, rounded to
+                // the nearest Hz. "438.500" gives 438500000 = 0x1A22FAA0, stored A0 FA 22
                 // 1A. Double.Parse follows the current culture's decimal separator.
-                tmp = (uint)(onlyfreq * 1000000.0);
+                tmp = (uint)Math.Round(onlyfreq * 1000000.0);
                 data[3] = (byte)(tmp >> 24);
                 data[2] = (byte)(tmp >> 16);
                 data[1] = (byte)(tmp >> 8);
@@ -2129,10 +2140,9 @@ namespace CPS_NoneDisplay.Data
                 string str_freq;
                 try
                 {
-                    // The Hz value is shown as MHz by putting the point after the third digit, so
-                    // 438500000 becomes "438.500000". This gives MHz only for nine-digit values.
-                    // With fewer than three digits Insert throws and the result is blank.
-                    str_freq = tmpValue.ToString().Insert(3, ".");
+                    // The Hz value is shown as MHz with six decimals, so 438500000 becomes
+                    // "438.500000" and 5000000 "5.000000".
+                    str_freq = (tmpValue / 1000000) + "." + (tmpValue % 1000000).ToString("D6");
                 }
                 catch
                 {

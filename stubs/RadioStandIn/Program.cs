@@ -8,6 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
+using System.Threading;
 
 class RadioStandIn
 {
@@ -182,10 +183,18 @@ class RadioStandIn
         return result;
     }
 
+    /// <summary>
+    /// A byte at a time, about 1 ms apart, as a 9600-baud line delivers them; a pseudo-terminal
+    /// would otherwise hand the program a whole answer at once.
+    /// </summary>
     static void Send(byte[] data)
     {
-        output.Write(data, 0, data.Length);
-        output.Flush();
+        foreach (byte b in data)
+        {
+            output.WriteByte(b);
+            output.Flush();
+            Thread.Sleep(1);
+        }
     }
 
     /// <summary>
