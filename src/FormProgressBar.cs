@@ -58,8 +58,6 @@ namespace CPS_NoneDisplay
 
         private void Run()
         {
-            // WriFreq starts its retry timer when it is created, so it is created right before
-            // the session runs.
             MySerialPort sp = new MySerialPort();
             wriFreq = new WriFreq(sp, data, dir);
             Result = codeOnly ? wriFreq.DoIt3() : wriFreq.DoIt();
