@@ -24,7 +24,7 @@ namespace CPS_NoneDisplay.Data
             byte[] data = new byte[206];
             Byte lrc = 0;
 
-            data[0] = 0x55 + 0x55;
+            data[0] = 0xAA;
             data[1] = (byte)(length + 6);
             data[2] = cmd;
             data[3] = dir;
@@ -62,7 +62,7 @@ namespace CPS_NoneDisplay.Data
                     lrc += data[i + 4];
                 }
             }
-            if (lrc == data[(int)(data[1] - 2)])
+            if (lrc == data[data[1] - 2])
                 return true;
             else
                 return false;

@@ -362,7 +362,7 @@ namespace CPS_NoneDisplay.Data
             // buf must hold at least 3 bytes or Substring throws ArgumentOutOfRangeException. The
             // top bit of buf[0] is dropped, and bytes past the third are ignored.
             string basic2code_str = Bytes_To_String2Basic(buf);
-            string code_str = basic2code_str.Substring(1, (int)(21 + 2));
+            string code_str = basic2code_str.Substring(1, 23);
             // cyclic_shift keeps the unaltered rotation because code_str is overwritten with the
             // label on a match, and the next rotation must start from the bit pattern.
             string cyclic_shift = code_str;
@@ -381,7 +381,7 @@ namespace CPS_NoneDisplay.Data
                 // Characters 11 to 13 are the three bits just before the 9 code bits at 14 to 22.
                 // "011" selects the inverted table and "100" the normal one; each marker is the
                 // bitwise complement of the other.
-                if (code_str.Substring(21 - 10, (int)3) == "011")
+                if (code_str.Substring(11, 3) == "011")
                 {//ICTCSS 表头                   
                     if (Array.IndexOf(str_ICTCSS_DCS_Code, code_str) > -1)
                     {
@@ -403,7 +403,7 @@ namespace CPS_NoneDisplay.Data
                         code_str = bit_convert.ToString();
                         // The last 9 bits become three octal digits, e.g. "023". int.Parse then
                         // stores 23, so the list values are octal digits read as a decimal number.
-                        code_str = Basic2str_To_Octal(code_str, (int)3, (int)3); ;
+                        code_str = Basic2str_To_Octal(code_str, 3, 3);
                         ICTCSS_oct.Add(int.Parse(code_str));
 
                         code_str = code_str.Insert(0, "D");
@@ -424,12 +424,12 @@ namespace CPS_NoneDisplay.Data
                     }
                     count_times++;
                 }
-                else if (code_str.Substring(21 - 10, (int)3) == "100")
+                else if (code_str.Substring(11, 3) == "100")
                 {//NCTCSS 表头                   
                     if (Array.IndexOf(str_NCTCSS_DCS_Code, code_str) > -1)
                     {
                         code_match = true;
-                        code_str = Basic2str_To_Octal(code_str, (int)3, (int)3); ;
+                        code_str = Basic2str_To_Octal(code_str, 3, 3);
                         NCTCSS_oct.Add(int.Parse(code_str));
 
                         code_str = code_str.Insert(0, "D");

@@ -91,7 +91,7 @@ namespace CPS_NoneDisplay.Data
         public ushort eepAddr = 0x40;
         public ushort eepEndAddr = 0x380;
         public ushort eepAddr1 = 992;
-        public Data.MySerialPort sp = null;
+        public MySerialPort sp = null;
         public WRIFREQ_DIR opDir = WRIFREQ_DIR.DIR_READ;
         public STATE state = STATE.STATE_HANDSHAKE1;
         public bool flagTransmitting = false;//是否正在传输
@@ -1708,7 +1708,7 @@ namespace CPS_NoneDisplay.Data
         {
             #region 将对讲基础数据打包
             bufDataApplication[INTERCOMBASICOFFSET] = 0;
-            bufDataApplication[INTERCOMBASICOFFSET] |= (byte)(appData.intercomBasicInfo.ToneQuality);
+            bufDataApplication[INTERCOMBASICOFFSET] |= appData.intercomBasicInfo.ToneQuality;
             bufDataApplication[INTERCOMBASICOFFSET] |= (byte)(appData.intercomBasicInfo.VolumnAuto << 1);
             bufDataApplication[INTERCOMBASICOFFSET + 1] = appData.intercomBasicInfo.SingleCallTimeOut;
             bufDataApplication[INTERCOMBASICOFFSET + 2] = appData.intercomBasicInfo.TxVolume;
@@ -2056,7 +2056,7 @@ namespace CPS_NoneDisplay.Data
             {
                 // Only two little-endian bytes are used, and each unit is 10000 Hz. For example,
                 // 60 becomes 60 * 10000 / 1e6 = "0.600000".
-                freq = (uint)(freq << 8) | bytef[1];
+                freq = (freq << 8) | bytef[1];
                 freq = (freq << 8) | bytef[0];
                 try
                 {

@@ -131,12 +131,12 @@ namespace CPS_NoneDisplay.Data
         /// Address of the next block. Reads start from this initialiser; writes start from the
         /// switch in DoIt.
         /// </summary>
-        public ushort eepAddr = (ushort)64;
+        public ushort eepAddr = 64;
         /// <summary>
         /// End address for writes only.
         /// </summary>
-        public ushort eepEndAddr = (ushort)896;
-        public ushort eepAddr1 = (ushort)992;
+        public ushort eepEndAddr = 896;
+        public ushort eepAddr1 = 992;
 
         public MySerialPort sp = null;
         public WRIFREQ_DIR opDir = WRIFREQ_DIR.DIR_READ;
@@ -541,11 +541,11 @@ namespace CPS_NoneDisplay.Data
                             // checksum, hence + 2. Being one byte, it only holds for passwords of
                             // up to 253 ASCII bytes.
                             customerPwd_cmd.Add((byte)(Encoding.ASCII.GetBytes(FormMain.Password).Length + 2));
-                            customerPwd_cmd.Add((byte)0x09);//验证密码0x09
+                            customerPwd_cmd.Add(0x09);//验证密码0x09
                             customerPwd_cmd.AddRange(Encoding.ASCII.GetBytes(FormMain.Password));
                             // Placeholder for the checksum that Composition_Package writes into
                             // the last slot.
-                            customerPwd_cmd.Add((byte)0x00);
+                            customerPwd_cmd.Add(0x00);
                             byte[] pwd = customerPwd_cmd.ToArray();
                             Composition_Package(pwd);
                             sp.Write(pwd, 0, pwd.Length);
@@ -645,9 +645,9 @@ namespace CPS_NoneDisplay.Data
                             // in STATE_PWD1.
                             customerPwd_cmd = new List<byte>{0x53, 0x59, 0x00, 0x00, 0x69};//验证开机密码命令
                             customerPwd_cmd.Add((byte)(Encoding.ASCII.GetBytes(FormMain.NewPassword).Length + 2));
-                            customerPwd_cmd.Add((byte)0x88);//写密码
+                            customerPwd_cmd.Add(0x88);//写密码
                             customerPwd_cmd.AddRange(Encoding.ASCII.GetBytes(FormMain.NewPassword));
-                            customerPwd_cmd.Add((byte)0x00);
+                            customerPwd_cmd.Add(0x00);
                             byte[] newPwd = customerPwd_cmd.ToArray();
                             Composition_Package(newPwd);
                             sp.Write(newPwd, 0, newPwd.Length);
@@ -1619,28 +1619,28 @@ namespace CPS_NoneDisplay.Data
             bufForData.intercomBasicInfo.VolumnAuto =
                 (byte)((bufDataApplication[INTERCOMBASICOFFSET] & 0x02) >> 1);
             bufForData.intercomBasicInfo.SingleCallTimeOut =
-                (byte)(bufDataApplication[INTERCOMBASICOFFSET + 1]);
+                bufDataApplication[INTERCOMBASICOFFSET + 1];
             bufForData.intercomBasicInfo.TxVolume =
                 bufDataApplication[INTERCOMBASICOFFSET + 2];
             bufForData.intercomBasicInfo.RxVolume =
-                (byte)(bufDataApplication[INTERCOMBASICOFFSET + 3]);
+                bufDataApplication[INTERCOMBASICOFFSET + 3];
             bufForData.intercomBasicInfo.NetworkSet =
-                (byte)(bufDataApplication[INTERCOMBASICOFFSET + 4]);
+                bufDataApplication[INTERCOMBASICOFFSET + 4];
             bufForData.intercomBasicInfo.SwitchPlatform =
-                (byte)(bufDataApplication[INTERCOMBASICOFFSET + 5]);
+                bufDataApplication[INTERCOMBASICOFFSET + 5];
             #endregion
 
             #region 模拟设置
             bufForData.anaBasicInfo.Scan =
-                (byte)(bufDataApplication[ANABASICOFFSET]);
+                bufDataApplication[ANABASICOFFSET];
             bufForData.anaBasicInfo.ChannelMode =
-                (byte)(bufDataApplication[ANABASICOFFSET + 1]);
+                bufDataApplication[ANABASICOFFSET + 1];
             bufForData.anaBasicInfo.SingleToneFrequency =
-                (byte)(bufDataApplication[ANABASICOFFSET + 2]);
+                bufDataApplication[ANABASICOFFSET + 2];
             bufForData.anaBasicInfo.DoubleToneTime =
-                (byte)(bufDataApplication[ANABASICOFFSET + 3]);
+                bufDataApplication[ANABASICOFFSET + 3];
             bufForData.anaBasicInfo.TxTimeOut =
-                (byte)(bufDataApplication[ANABASICOFFSET + 5]);
+                bufDataApplication[ANABASICOFFSET + 5];
             // The radio counts the start-up channel from 1 and the application from 0, so a stored
             // 0 wraps to 255.
             bufForData.anaBasicInfo.StartUpChNum =
@@ -1650,53 +1650,53 @@ namespace CPS_NoneDisplay.Data
             #region 收音机基本设置
 
             bufForData.radioBasicSetInfo.BackLightTime =
-                (byte)(bufDataApplication[RADIOBASICSETOFFSET]);
+                bufDataApplication[RADIOBASICSETOFFSET];
             bufForData.radioBasicSetInfo.KeyTone =
-                (byte)(bufDataApplication[RADIOBASICSETOFFSET + 1]);
+                bufDataApplication[RADIOBASICSETOFFSET + 1];
             bufForData.radioBasicSetInfo.AutoKeyLock =
-                (byte)(bufDataApplication[RADIOBASICSETOFFSET + 2]);
+                bufDataApplication[RADIOBASICSETOFFSET + 2];
             bufForData.radioBasicSetInfo.ResetData =
-                (byte)(bufDataApplication[RADIOBASICSETOFFSET + 3]);
+                bufDataApplication[RADIOBASICSETOFFSET + 3];
             bufForData.radioBasicSetInfo.BackgroundTheme =
-                (byte)(bufDataApplication[RADIOBASICSETOFFSET + 4]);
+                bufDataApplication[RADIOBASICSETOFFSET + 4];
             bufForData.radioBasicSetInfo.StartUpVoice =
-                (byte)(bufDataApplication[RADIOBASICSETOFFSET + 5]);
+                bufDataApplication[RADIOBASICSETOFFSET + 5];
             bufForData.radioBasicSetInfo.MenuVoice =
-                (byte)(bufDataApplication[RADIOBASICSETOFFSET + 6]);
+                bufDataApplication[RADIOBASICSETOFFSET + 6];
             bufForData.radioBasicSetInfo.LanguageMenu =
-                (byte)(bufDataApplication[RADIOBASICSETOFFSET + 7]);
+                bufDataApplication[RADIOBASICSETOFFSET + 7];
             #endregion
 
             #region 电台功能设置
 
             bufForData.radioFuncSetInfo.IntercomSwitch =
-                (byte)(bufDataApplication[RADIOFUNCOFFSET]);
+                bufDataApplication[RADIOFUNCOFFSET];
             bufForData.radioFuncSetInfo.AnaSwitch =
-                (byte)(bufDataApplication[RADIOFUNCOFFSET + 1]);
+                bufDataApplication[RADIOFUNCOFFSET + 1];
             bufForData.radioFuncSetInfo.RxPriority =
-                (byte)(bufDataApplication[RADIOFUNCOFFSET + 2]);
+                bufDataApplication[RADIOFUNCOFFSET + 2];
             bufForData.radioFuncSetInfo.Transfer =
-                (byte)(bufDataApplication[RADIOFUNCOFFSET + 3]);
+                bufDataApplication[RADIOFUNCOFFSET + 3];
             bufForData.radioFuncSetInfo.Polling =
-                (byte)(bufDataApplication[RADIOFUNCOFFSET + 4]);
+                bufDataApplication[RADIOFUNCOFFSET + 4];
             bufForData.radioFuncSetInfo.GpsSwitch =
-                (byte)(bufDataApplication[RADIOFUNCOFFSET + 5]);
+                bufDataApplication[RADIOFUNCOFFSET + 5];
             bufForData.radioFuncSetInfo.SaveBattery =
-                (byte)(bufDataApplication[RADIOFUNCOFFSET + 8]);
+                bufDataApplication[RADIOFUNCOFFSET + 8];
             bufForData.radioFuncSetInfo.BackLightLv =
-                (byte)(bufDataApplication[RADIOFUNCOFFSET + 9]);
+                bufDataApplication[RADIOFUNCOFFSET + 9];
             bufForData.radioFuncSetInfo.MainChSelect =
-                (byte)(bufDataApplication[RADIOFUNCOFFSET + 10]);
+                bufDataApplication[RADIOFUNCOFFSET + 10];
             bufForData.radioFuncSetInfo.SimSwitch =
-                (byte)(bufDataApplication[RADIOFUNCOFFSET + 11]);
+                bufDataApplication[RADIOFUNCOFFSET + 11];
             bufForData.radioFuncSetInfo.PowerOnDefaultPlatform =
-                (byte)(bufDataApplication[RADIOFUNCOFFSET + 12]);
+                bufDataApplication[RADIOFUNCOFFSET + 12];
             bufForData.radioFuncSetInfo.NowPlatform =
-                (byte)(bufDataApplication[RADIOFUNCOFFSET + 13]);
+                bufDataApplication[RADIOFUNCOFFSET + 13];
             bufForData.radioFuncSetInfo.TimeZone =
-                (byte)(bufDataApplication[RADIOFUNCOFFSET + 14]);
+                bufDataApplication[RADIOFUNCOFFSET + 14];
             bufForData.radioFuncSetInfo.PTTTone =
-                (byte)(bufDataApplication[RADIOFUNCOFFSET + 15]);
+                bufDataApplication[RADIOFUNCOFFSET + 15];
             #endregion
 
             #region vfo设置                
@@ -1814,20 +1814,20 @@ namespace CPS_NoneDisplay.Data
 
             bufDataApplication[INTERCOMBASICOFFSET] = 0;
             bufDataApplication[INTERCOMBASICOFFSET] =
-                (byte)(appData.intercomBasicInfo.ToneQuality);
+                appData.intercomBasicInfo.ToneQuality;
             // ToneQuality must be 0 or 1, or its upper bits land on the VolumnAuto bit.
             bufDataApplication[INTERCOMBASICOFFSET] |=
                 (byte)(appData.intercomBasicInfo.VolumnAuto << 1);
             bufDataApplication[INTERCOMBASICOFFSET + 1] =
                 appData.intercomBasicInfo.SingleCallTimeOut;
             bufDataApplication[INTERCOMBASICOFFSET + 2] =
-                (byte)(appData.intercomBasicInfo.TxVolume);
+                appData.intercomBasicInfo.TxVolume;
             bufDataApplication[INTERCOMBASICOFFSET + 3] =
-                (byte)(appData.intercomBasicInfo.RxVolume);
+                appData.intercomBasicInfo.RxVolume;
             // Always written as 1; the NetworkSet value decoded on read is not used here.
             bufDataApplication[INTERCOMBASICOFFSET + 4] = 1;
             bufDataApplication[INTERCOMBASICOFFSET + 5] =
-                (byte)(appData.intercomBasicInfo.SwitchPlatform);
+                appData.intercomBasicInfo.SwitchPlatform;
 
             #endregion
 
@@ -1852,21 +1852,21 @@ namespace CPS_NoneDisplay.Data
             #region 收音机基本设置
 
             bufDataApplication[RADIOBASICSETOFFSET] =
-                (byte)(appData.radioBasicSetInfo.BackLightTime);
+                appData.radioBasicSetInfo.BackLightTime;
             bufDataApplication[RADIOBASICSETOFFSET + 1] =
-                (byte)(appData.radioBasicSetInfo.KeyTone);
+                appData.radioBasicSetInfo.KeyTone;
             bufDataApplication[RADIOBASICSETOFFSET + 2] =
-                (byte)(appData.radioBasicSetInfo.AutoKeyLock);
+                appData.radioBasicSetInfo.AutoKeyLock;
             bufDataApplication[RADIOBASICSETOFFSET + 3] =
-                (byte)(appData.radioBasicSetInfo.ResetData);
+                appData.radioBasicSetInfo.ResetData;
             bufDataApplication[RADIOBASICSETOFFSET + 4] =
-                (byte)(appData.radioBasicSetInfo.BackgroundTheme);
+                appData.radioBasicSetInfo.BackgroundTheme;
             bufDataApplication[RADIOBASICSETOFFSET + 5] =
-                (byte)(appData.radioBasicSetInfo.StartUpVoice);
+                appData.radioBasicSetInfo.StartUpVoice;
             bufDataApplication[RADIOBASICSETOFFSET + 6] =
-                (byte)(appData.radioBasicSetInfo.MenuVoice);
+                appData.radioBasicSetInfo.MenuVoice;
             bufDataApplication[RADIOBASICSETOFFSET + 7] =
-                (byte)(appData.radioBasicSetInfo.LanguageMenu);
+                appData.radioBasicSetInfo.LanguageMenu;
             #endregion
 
             #region 电台功能设置
@@ -2062,12 +2062,12 @@ namespace CPS_NoneDisplay.Data
                 if (strDat[4] == 'N')
                 {
                     data[0] = (byte)(tmpValue);
-                    data[1] = (byte)(((byte)(tmpValue >> 8)) | 0x80);
+                    data[1] = (byte)((tmpValue >> 8) | 0x80);
                 }
                 else
                 {
                     data[0] = (byte)(tmpValue);
-                    data[1] = (byte)(((byte)(tmpValue >> 8)) | 0xc0);
+                    data[1] = (byte)((tmpValue >> 8) | 0xc0);
                 }
             }
             else if (strDat != "OFF" && strDat != "Off" && strDat != "关闭")
