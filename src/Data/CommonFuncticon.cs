@@ -327,14 +327,11 @@ namespace CPS_NoneDisplay.Data
             // Rotates right by one character, moving the last character to the front, e.g. "10011"
             // becomes "11001". An empty string throws.
             int length = basic2code.Length;
-            string result = "";
             StringBuilder returnStr = new StringBuilder(basic2code);
-            char one;
-            one = returnStr[length - 1];
+            char one = returnStr[length - 1];
             returnStr.Remove(length - 1, 1);
             returnStr.Insert(0, one);
-            result = returnStr.ToString();
-            return result;
+            return returnStr.ToString();
         }
 
         /// <summary>        

@@ -1447,8 +1447,6 @@ namespace CPS_NoneDisplay.Data
         #endregion
         private void Timer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
-            string[] Text;
-            Text = System.IO.Ports.SerialPort.GetPortNames();
             if (!flagRetry)
             {
                 flagRetry = true;
@@ -1765,8 +1763,7 @@ namespace CPS_NoneDisplay.Data
                 System.Text.Encoding.Unicode.GetBytes(appData.vfoChannelInfo.ChName).Length);
             System.Array.Copy(tempChannelNameArray, 0, bufDataApplication, VFOCHANNELOFFSET, tempChannelNameArray.Length);
 
-            byte[] temp = new byte[4];
-            temp = caculateFreqForTx(appData.vfoChannelInfo.RxFreq);
+            byte[] temp = caculateFreqForTx(appData.vfoChannelInfo.RxFreq);
             bufDataApplication[240] = temp[0];
             bufDataApplication[241] = temp[1];
             bufDataApplication[242] = temp[2];
@@ -1788,8 +1785,7 @@ namespace CPS_NoneDisplay.Data
             bufDataApplication[250] = temp[2];
             bufDataApplication[251] = temp[3];
 
-            byte[] temp1 = new byte[2];
-            temp1 = caculateSubAudio(appData.vfoChannelInfo.RxCtsDcs);
+            byte[] temp1 = caculateSubAudio(appData.vfoChannelInfo.RxCtsDcs);
             bufDataApplication[252] = temp1[0];
             bufDataApplication[253] = temp1[1];
 

@@ -1542,7 +1542,6 @@ namespace CPS_NoneDisplay.Data
         /// </summary>
         private void Timer_Elapsed(object sender, ElapsedEventArgs e)
         {
-            string[] port = System.IO.Ports.SerialPort.GetPortNames();
             if (!flagRetry)
             {
                 // flagRetry stays up for the length of the tick; worker loops skip their state
@@ -1914,8 +1913,7 @@ namespace CPS_NoneDisplay.Data
 
                 Array.Copy(strNameBytes, 0, bufDataApplication, VFOCHANNELOFFSET, strNameBytes.Length);
 
-                byte[] freq = new byte[4];
-                freq = caculateFreqForTx(appData.vfoChannelInfo.RxFreq);
+                byte[] freq = caculateFreqForTx(appData.vfoChannelInfo.RxFreq);
                 bufDataApplication[VFOCHANNELOFFSET + 16] = freq[0];
                 bufDataApplication[VFOCHANNELOFFSET + 17] = freq[1];
                 bufDataApplication[VFOCHANNELOFFSET + 18] = freq[2];
@@ -1937,8 +1935,7 @@ namespace CPS_NoneDisplay.Data
                 bufDataApplication[VFOCHANNELOFFSET + 26] = freq[2];
                 bufDataApplication[VFOCHANNELOFFSET + 27] = freq[3];
 
-                byte[] sub = new byte[2];
-                sub = caculateSubAudio(appData.vfoChannelInfo.RxCtsDcs);
+                byte[] sub = caculateSubAudio(appData.vfoChannelInfo.RxCtsDcs);
                 bufDataApplication[VFOCHANNELOFFSET + 28] = sub[0];
                 bufDataApplication[VFOCHANNELOFFSET + 29] = sub[1];
 
