@@ -48,11 +48,11 @@ namespace CPS_NoneDisplay.Data
         const int CHANNELLISTOFFSET = 264;
         const int CHANNELOFFSET = 272;
         int DATABLOCKCOUNT = 64;
-        int INTERCOMBASICOFFSET = 64;
-        int ANABASICOFFSET = 72;
-        int RADIOBASICSETOFFSET = 80;
-        int RADIOFUNCOFFSET = 88;
-        int bufDataIdx = 64;
+        const int INTERCOMBASICOFFSET = 64;
+        const int ANABASICOFFSET = 72;
+        const int RADIOBASICSETOFFSET = 80;
+        const int RADIOFUNCOFFSET = 88;
+        int bufDataIdx = INTERCOMBASICOFFSET;
 
 
 
@@ -88,7 +88,7 @@ namespace CPS_NoneDisplay.Data
         public DataApplication bufForData = null;
         private DataApplication appData = null;
         private DataApplication dataApp = new DataApplication();
-        public ushort eepAddr = 0x40;
+        public ushort eepAddr = INTERCOMBASICOFFSET;
         public ushort eepEndAddr = 0x380;
         public ushort eepAddr1 = 992;
         public MySerialPort sp = null;
@@ -229,9 +229,9 @@ namespace CPS_NoneDisplay.Data
                         case WRITETYPE.WRITETYPE_NET:
                             // In NET mode, start and end are both 64. Because the end address is
                             // also sent, exactly one 8-byte packet (64..71) goes out.
-                            eepAddr = 64;
-                            eepEndAddr = 64;
-                            bufDataIdx = 64;
+                            eepAddr = INTERCOMBASICOFFSET;
+                            eepEndAddr = INTERCOMBASICOFFSET;
+                            bufDataIdx = INTERCOMBASICOFFSET;
                             write_cmd[2] = (byte)eepAddr;
                             write_cmd[3] = (byte)(eepAddr >> 8);
                             break;
@@ -239,16 +239,16 @@ namespace CPS_NoneDisplay.Data
                             // In ANA mode, writing starts at 72. writeInfo jumps from 80 to the
                             // VFO area at 224 and runs through 904, the final 8 bytes of the
                             // 912-byte buffer.
-                            eepAddr = 72;
+                            eepAddr = ANABASICOFFSET;
                             eepEndAddr = 904;
-                            bufDataIdx = 72;
+                            bufDataIdx = ANABASICOFFSET;
                             write_cmd[2] = (byte)eepAddr;
                             write_cmd[3] = (byte)(eepAddr >> 8);
                             break;
                         case WRITETYPE.WRITETYPE_ALL:
-                            eepAddr = 64;
+                            eepAddr = INTERCOMBASICOFFSET;
                             eepEndAddr = 904;
-                            bufDataIdx = 64;
+                            bufDataIdx = INTERCOMBASICOFFSET;
                             write_cmd[2] = (byte)eepAddr;
                             write_cmd[3] = (byte)(eepAddr >> 8);
                             break;
@@ -1054,7 +1054,7 @@ namespace CPS_NoneDisplay.Data
                                                     // In ANA mode, only the 72..79 block of the basic
                                                     // area is written, and then the loop goes straight
                                                     // to the VFO area.
-                                                    if (eepAddr == 80)
+                                                    if (eepAddr == RADIOBASICSETOFFSET)
                                                     {
                                                         eepAddr = VFOCHANNELOFFSET;
                                                         bufDataIdx = VFOCHANNELOFFSET;

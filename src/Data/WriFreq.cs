@@ -66,13 +66,13 @@ namespace CPS_NoneDisplay.Data
 
         //Y100-130机型偏移
         private int DATABLOCKCOUNT = 64;
-        private int INTERCOMBASICOFFSET = 64;
-        private int ANABASICOFFSET = 72;
-        private int RADIOBASICSETOFFSET = 80;
-        private int RADIOFUNCOFFSET = 88;
-        private int VFOCHANNELOFFSET = 224;
-        private int CHANNELOFFSET = 272;
-        private int bufDataIdx = 64;
+        private const int INTERCOMBASICOFFSET = 64;
+        private const int ANABASICOFFSET = 72;
+        private const int RADIOBASICSETOFFSET = 80;
+        private const int RADIOFUNCOFFSET = 88;
+        private const int VFOCHANNELOFFSET = 224;
+        private const int CHANNELOFFSET = 272;
+        private int bufDataIdx = INTERCOMBASICOFFSET;
 
         /// <summary>
         /// Bytes 2 and 3 hold the block address, low byte first, rewritten for every block. The
@@ -131,7 +131,7 @@ namespace CPS_NoneDisplay.Data
         /// Address of the next block. Reads start from this initialiser; writes start from the
         /// switch in DoIt.
         /// </summary>
-        public ushort eepAddr = 64;
+        public ushort eepAddr = INTERCOMBASICOFFSET;
         /// <summary>
         /// End address for writes only.
         /// </summary>
@@ -313,23 +313,23 @@ namespace CPS_NoneDisplay.Data
                     switch (FormMain.WriteType)  //根据写频时选择改变eepAddr地址，开始和结束
                     {
                         case WRITETYPE.WRITETYPE_NET:
-                            eepAddr = 64;
-                            eepEndAddr = 64;
-                            bufDataIdx = 64;
+                            eepAddr = INTERCOMBASICOFFSET;
+                            eepEndAddr = INTERCOMBASICOFFSET;
+                            bufDataIdx = INTERCOMBASICOFFSET;
                             write_cmd[2] = (byte)(eepAddr & 0x00ff);
                             write_cmd[3] = (byte)(eepAddr >> 8);
                             break;
                         case WRITETYPE.WRITETYPE_ANA:
-                            eepAddr = 72;
+                            eepAddr = ANABASICOFFSET;
                             eepEndAddr = 904;
-                            bufDataIdx = 72;
+                            bufDataIdx = ANABASICOFFSET;
                             write_cmd[2] = (byte)(eepAddr & 0x00ff);
                             write_cmd[3] = (byte)(eepAddr >> 8);
                             break;
                         case WRITETYPE.WRITETYPE_ALL:
-                            eepAddr = 64;
+                            eepAddr = INTERCOMBASICOFFSET;
                             eepEndAddr = 904;
-                            bufDataIdx = 64;
+                            bufDataIdx = INTERCOMBASICOFFSET;
                             write_cmd[2] = (byte)(eepAddr & 0x00ff);
                             write_cmd[3] = (byte)(eepAddr >> 8);
                             break;
@@ -1014,8 +1014,8 @@ namespace CPS_NoneDisplay.Data
                                             // reaches 46.
                                             if (eepAddr == 128)
                                             {
-                                                eepAddr = 224;
-                                                bufDataIdx = 224;
+                                                eepAddr = VFOCHANNELOFFSET;
+                                                bufDataIdx = VFOCHANNELOFFSET;
                                             }
 
                                             read_cmd[2] = (byte)(eepAddr & 0x00ff);
@@ -1116,10 +1116,10 @@ namespace CPS_NoneDisplay.Data
                                             // then jumps straight to 224, skipping 80 to 223. This
                                             // test runs before the 128 test, which then no longer
                                             // matches.
-                                            if ((FormMain.WriteType == WRITETYPE.WRITETYPE_ANA) && (eepAddr == 80))
+                                            if ((FormMain.WriteType == WRITETYPE.WRITETYPE_ANA) && (eepAddr == RADIOBASICSETOFFSET))
                                             {
-                                                eepAddr = 224;
-                                                bufDataIdx = 224;
+                                                eepAddr = VFOCHANNELOFFSET;
+                                                bufDataIdx = VFOCHANNELOFFSET;
                                             }
 
                                             // Device addresses 128 to 223 and 264 to 271 are never
@@ -1130,13 +1130,13 @@ namespace CPS_NoneDisplay.Data
                                             // 911.
                                             if (eepAddr == 128)
                                             {
-                                                eepAddr = 224;
-                                                bufDataIdx = 224;
+                                                eepAddr = VFOCHANNELOFFSET;
+                                                bufDataIdx = VFOCHANNELOFFSET;
                                             }
                                             else if (eepAddr == 264)
                                             {
-                                                eepAddr = 272;
-                                                bufDataIdx = 272;
+                                                eepAddr = CHANNELOFFSET;
+                                                bufDataIdx = CHANNELOFFSET;
                                             }
 
                                             // The address goes out low byte first: 904 is 0x0388,
