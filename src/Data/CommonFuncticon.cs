@@ -462,36 +462,36 @@ namespace CPS_NoneDisplay.Data
                 // smallest inverted match listed there, else the smallest normal match, else the
                 // smallest inverted match. A normal match wins over an inverted one whenever both
                 // qualify.
-                int no_or_nc_min = 0;
-                int nc_or_no_min = 0;
+                int nctcss_min = 0;
+                int ictcss_min = 0;
                 int final_min = 0;
                 if (NCTCSS_oct.Count > 0)
                 {
-                    no_or_nc_min = NCTCSS_oct[0];
+                    nctcss_min = NCTCSS_oct[0];
                     for (int i = 0; i < NCTCSS_oct.Count; i++)
                     {
                         if (Array.IndexOf(Normal_Code83, NCTCSS_oct[i]) > -1)
                         {
                             NCTCSS_normal_code.Add(NCTCSS_oct[i]);
                         }
-                        if (no_or_nc_min > NCTCSS_oct[i])
+                        if (nctcss_min > NCTCSS_oct[i])
                         {
-                            no_or_nc_min = NCTCSS_oct[i];
+                            nctcss_min = NCTCSS_oct[i];
                         }
                     }
                 }
                 if (ICTCSS_oct.Count > 0)
                 {
-                    nc_or_no_min = ICTCSS_oct[0];
+                    ictcss_min = ICTCSS_oct[0];
                     for (int i = 0; i < ICTCSS_oct.Count; i++)
                     {
                         if (Array.IndexOf(Normal_Code83, ICTCSS_oct[i]) > -1)
                         {
                             ICTCSS_normal_code.Add(ICTCSS_oct[i]);
                         }
-                        if (nc_or_no_min > ICTCSS_oct[i])
+                        if (ictcss_min > ICTCSS_oct[i])
                         {
-                            nc_or_no_min = ICTCSS_oct[i];
+                            ictcss_min = ICTCSS_oct[i];
                         }
                     }
                 }
@@ -523,14 +523,14 @@ namespace CPS_NoneDisplay.Data
                 }
                 else if (NCTCSS_oct.Count > 0)
                 {
-                    final_min = no_or_nc_min;
+                    final_min = nctcss_min;
                     return NCTCSS_normal_code_str[NCTCSS_oct.IndexOf(final_min)];
                 }
                 else
                 {
                     // Reached only with ICTCSS_oct non-empty, because code_match means at least
                     // one list gained an entry.
-                    final_min = nc_or_no_min;
+                    final_min = ictcss_min;
                     return ICTCSS_normal_code_str[ICTCSS_oct.IndexOf(final_min)];
                 }
             }

@@ -203,7 +203,7 @@ namespace CPS_NoneDisplay.Data
                 int ChannelIndex = 0;
                 // Set only when the root element name is seen. Without it nothing is copied into
                 // `dat`, yet the method still returns true.
-                bool bReadortls = false;
+                bool bRootFound = false;
                 xr = XmlReader.Create(path);
                 while (xr.Read())
                 {
@@ -213,7 +213,7 @@ namespace CPS_NoneDisplay.Data
                     switch (xr.Name)
                     {
                         case theNameOfCompany:
-                            bReadortls = true;
+                            bRootFound = true;
                             break;
                         case "公网基本参数":
                             datTmp.intercomBasicInfo.ToneQuality = byte.Parse(xr.GetAttribute(0));
@@ -231,13 +231,13 @@ namespace CPS_NoneDisplay.Data
                             FormMain.writeCode = xr.GetAttribute(0);
                             // Login flag stored as "1" or "0". Any other byte value means not
                             // logged in on the platforms that honour it.
-                            byte single = byte.Parse(xr.GetAttribute(1));
+                            byte login = byte.Parse(xr.GetAttribute(1));
                             FormMain.writePWD = xr.GetAttribute(2);
                             // Only Platform values 0 and 2 take the login state from the file.
                             // Every other value forces it to true regardless of the stored flag.
                             if(FormMain.Platform == 0 || FormMain.Platform == 2)
                             {
-                                if (single == 1) FormMain.loginFlg = true;
+                                if (login == 1) FormMain.loginFlg = true;
                                 else FormMain.loginFlg = false;
                             }
                             else
@@ -323,7 +323,7 @@ namespace CPS_NoneDisplay.Data
                 // Copies the staged values field by field into the caller's object, so references
                 // the rest of the program holds to dat and its parts stay valid. Every field parsed
                 // above is copied.
-                if (bReadortls)
+                if (bRootFound)
                 {
                     //将临时区的数据读入到设置文件中：
                     //对讲基本信息读取
