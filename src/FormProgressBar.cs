@@ -42,8 +42,8 @@ namespace CPS_NoneDisplay
             timer.Tick += delegate
             {
                 if (wriFreq == null) return;
-                progressBar.Maximum = dir == WRIFREQ_DIR.DIR_READ ? wriFreq.totel2 : wriFreq.totel1;
-                progressBar.Value = Math.Min(wriFreq.totel, progressBar.Maximum);
+                progressBar.Maximum = dir == WRIFREQ_DIR.DIR_READ ? wriFreq.readProgressMax : wriFreq.writeProgressMax;
+                progressBar.Value = Math.Min(wriFreq.progress, progressBar.Maximum);
             };
         }
 

@@ -33,7 +33,7 @@ namespace CPS_NoneDisplay.Data
         public bool model_pd = true;
         bool single_comport = false;
         public int progressV = 96;
-        bool sppd = false;
+        bool headerReceived = false;
         int packetPageLen = 0;
         int times = 1;
         int pkt_count = 0;
@@ -100,9 +100,9 @@ namespace CPS_NoneDisplay.Data
         int CurrentPortIdx = 0;
         int Traversal_num = 0;
         bool Traversal_flg = false;
-        public int totel1 = 96;//8*12
-        public int totel2 = 48;
-        public int totel = 0;
+        public int writeProgressMax = 96;//8*12
+        public int readProgressMax = 48;
+        public int progress = 0;
 #pragma warning disable CS0067
         public event comState comstate;
 #pragma warning restore CS0067
@@ -392,7 +392,7 @@ namespace CPS_NoneDisplay.Data
                     switch (state)
                     {
                         case STATE.STATE_READ1:
-                            sppd = false;
+                            headerReceived = false;
                             times = 1;//用于某些只返回数据有效帧的情况
                             // The device must answer the plain-text handshake within 500 ms with a
                             // single byte 0x41. Any other first byte fails at once.
@@ -437,7 +437,7 @@ namespace CPS_NoneDisplay.Data
                     {
                         case STATE.STATE_PWD1:
                             {
-                                sppd = false;
+                                headerReceived = false;
                                 times = 1;//用于某些只返回数据有效帧的情况
                                 // The packet layout is a fixed 5-byte header, then a length byte
                                 // (password length + 2), sub-command 0x09, the ASCII password, and
@@ -447,9 +447,9 @@ namespace CPS_NoneDisplay.Data
                                 customerPwd_cmd.Add(0x09);
                                 customerPwd_cmd.AddRange(System.Text.Encoding.ASCII.GetBytes(FormMain.Password));
                                 customerPwd_cmd.Add(0x00);
-                                byte[] send = customerPwd_cmd.ToArray();
-                                Composition_Package(send);
-                                sp.Write(send, 0, send.Length);
+                                byte[] pwd = customerPwd_cmd.ToArray();
+                                Composition_Package(pwd);
+                                sp.Write(pwd, 0, pwd.Length);
                                 state = STATE.STATE_PWD2;
                                 timesForRetry = 3;
                                 flagRetry = false;
@@ -461,7 +461,7 @@ namespace CPS_NoneDisplay.Data
                                 // buffered, the 6-byte header is found by its two start bytes,
                                 // and byte 5 gives the payload length.
                                 // Stray bytes before the header are dropped one at a time.
-                                if (sp.IsOpen && !sppd && sp.BytesToRead >= 6)
+                                if (sp.IsOpen && !headerReceived && sp.BytesToRead >= 6)
                                 {
                                     sp.Read(bufForReceiveData, 0, 1);
                                     if (bufForReceiveData[0] != 0x53)
@@ -471,14 +471,14 @@ namespace CPS_NoneDisplay.Data
                                     {
                                         sp.Read(bufForReceiveData, 2, 4);
                                         packetPageLen = bufForReceiveData[5];
-                                        sppd = true;
+                                        headerReceived = true;
                                     }
                                 }
                                 else
                                 {
                                     if (sp.IsOpen && sp.BytesToRead == 0)
                                         break;
-                                    if (!(sp.IsOpen && sppd))
+                                    if (!(sp.IsOpen && headerReceived))
                                         break;
                                 }
                                 // When both flags are set, the first frame received is read and
@@ -489,7 +489,7 @@ namespace CPS_NoneDisplay.Data
                                     {
                                         sp.Read(bufForReceiveData, 0, packetPageLen);
                                         times = 2;
-                                        sppd = false;
+                                        headerReceived = false;
                                     }
                                 }
                                 else if (!single_comport || times == 2)
@@ -539,7 +539,7 @@ namespace CPS_NoneDisplay.Data
                             }
                         case STATE.STATE_PWD3:
                             {
-                                sppd = false;
+                                headerReceived = false;
                                 times = 1;
                                 customerPwd_cmd = new List<byte>() { 0x53, 0x59, 0x00, 0x00, 0x69 };
                                 customerPwd_cmd.Add((byte)(System.Text.Encoding.ASCII.GetBytes(FormMain.NewPassword).Length + 2));
@@ -548,9 +548,9 @@ namespace CPS_NoneDisplay.Data
                                 customerPwd_cmd.Add(0x88);
                                 customerPwd_cmd.AddRange(System.Text.Encoding.ASCII.GetBytes(FormMain.NewPassword));
                                 customerPwd_cmd.Add(0x00);
-                                byte[] send2 = customerPwd_cmd.ToArray();
-                                Composition_Package(send2);
-                                sp.Write(send2, 0, send2.Length);
+                                byte[] newPwd = customerPwd_cmd.ToArray();
+                                Composition_Package(newPwd);
+                                sp.Write(newPwd, 0, newPwd.Length);
                                 state = STATE.STATE_PWD4;
                                 timesForRetry = 3;
                                 flagRetry = false;
@@ -558,7 +558,7 @@ namespace CPS_NoneDisplay.Data
                             break;
                         case STATE.STATE_PWD4:
                             {
-                                if (sp.IsOpen && !sppd && sp.BytesToRead >= 6)
+                                if (sp.IsOpen && !headerReceived && sp.BytesToRead >= 6)
                                 {
                                     sp.Read(bufForReceiveData, 0, 1);
                                     if (bufForReceiveData[0] != 0x53)
@@ -568,14 +568,14 @@ namespace CPS_NoneDisplay.Data
                                     {
                                         sp.Read(bufForReceiveData, 2, 4);
                                         packetPageLen = bufForReceiveData[5];
-                                        sppd = true;
+                                        headerReceived = true;
                                     }
                                 }
                                 else
                                 {
                                     if (sp.IsOpen && sp.BytesToRead == 0)
                                         break;
-                                    if (!(sp.IsOpen && sppd))
+                                    if (!(sp.IsOpen && headerReceived))
                                         break;
                                 }
                                 if (single_comport == true && times == 1)
@@ -584,7 +584,7 @@ namespace CPS_NoneDisplay.Data
                                     {
                                         sp.Read(bufForReceiveData, 0, packetPageLen);
                                         times = 2;
-                                        sppd = false;
+                                        headerReceived = false;
                                     }
                                 }
                                 else if (!single_comport || times == 2)
@@ -628,7 +628,7 @@ namespace CPS_NoneDisplay.Data
                     switch (state)
                     {
                         case STATE.STATE_MODEL1:
-                            sppd = false;
+                            headerReceived = false;
                             times = 1;//用于某些只返回数据有效帧的情况
                             Composition_Package(read_Model_cmd);
                             sp.Write(read_Model_cmd, 0, read_Model_cmd.Length);
@@ -638,7 +638,7 @@ namespace CPS_NoneDisplay.Data
                             break;
                         case STATE.STATE_MODEL2:
                             {
-                                if (sp.IsOpen && !sppd && sp.BytesToRead >= 6)
+                                if (sp.IsOpen && !headerReceived && sp.BytesToRead >= 6)
                                 {
                                     sp.Read(bufForReceiveData, 0, 1);
                                     if (bufForReceiveData[0] != 0x53)
@@ -648,14 +648,14 @@ namespace CPS_NoneDisplay.Data
                                     {
                                         sp.Read(bufForReceiveData, 2, 4);
                                         packetPageLen = bufForReceiveData[5];
-                                        sppd = true;
+                                        headerReceived = true;
                                     }
                                 }
                                 else
                                 {
                                     if (sp.IsOpen && sp.BytesToRead == 0)
                                         break;
-                                    if (!(sp.IsOpen && sppd))
+                                    if (!(sp.IsOpen && headerReceived))
                                         break;
                                 }
                                 if (single_comport == true && times == 1)
@@ -664,7 +664,7 @@ namespace CPS_NoneDisplay.Data
                                     {
                                         sp.Read(bufForReceiveData, 0, packetPageLen);
                                         times = 2;
-                                        sppd = false;
+                                        headerReceived = false;
                                     }
                                 }
                                 else if (!single_comport || times == 2)
@@ -728,7 +728,7 @@ namespace CPS_NoneDisplay.Data
                                 break;
                             }
                         case STATE.STATE_MODEL3:
-                            sppd = false;
+                            headerReceived = false;
                             times = 1;//用于某些只返回数据有效帧的情况
                             Composition_Package(read_Version_cmd);
                             sp.Write(read_Version_cmd, 0, read_Version_cmd.Length);
@@ -738,7 +738,7 @@ namespace CPS_NoneDisplay.Data
                             break;
                         case STATE.STATE_MODEL4:
                             {
-                                if (sp.IsOpen && !sppd && sp.BytesToRead >= 6)
+                                if (sp.IsOpen && !headerReceived && sp.BytesToRead >= 6)
                                 {
                                     sp.Read(bufForReceiveData, 0, 1);
                                     if (bufForReceiveData[0] != 0x53)
@@ -748,14 +748,14 @@ namespace CPS_NoneDisplay.Data
                                     {
                                         sp.Read(bufForReceiveData, 2, 4);
                                         packetPageLen = bufForReceiveData[5];
-                                        sppd = true;
+                                        headerReceived = true;
                                     }
                                 }
                                 else
                                 {
                                     if (sp.IsOpen && sp.BytesToRead == 0)
                                         break;
-                                    if (!(sp.IsOpen && sppd))
+                                    if (!(sp.IsOpen && headerReceived))
                                         break;
                                 }
                                 if (single_comport == true && times == 1)
@@ -764,7 +764,7 @@ namespace CPS_NoneDisplay.Data
                                     {
                                         sp.Read(bufForReceiveData, 0, packetPageLen);
                                         times = 2;
-                                        sppd = false;
+                                        headerReceived = false;
                                     }
                                 }
                                 else if (!single_comport || times == 2)
@@ -807,7 +807,7 @@ namespace CPS_NoneDisplay.Data
                     {
                         case STATE.STATE_END1:
                             Thread.Sleep(10);
-                            sppd = false;
+                            headerReceived = false;
                             times = 1;//用于某些只返回数据有效帧的情况
                             sp.Write(finish_cmd, 0, finish_cmd.Length);
                             state = STATE.STATE_END2;
@@ -837,7 +837,7 @@ namespace CPS_NoneDisplay.Data
                     {
                         case STATE.STATE_END1:
                             Thread.Sleep(10);
-                            sppd = false;
+                            headerReceived = false;
                             times = 1;//用于某些只返回数据有效帧的情况
                             // The reset command is written and the port is closed right away. Any
                             // reply to the reset is never read, and later serial calls on sp need
@@ -869,7 +869,7 @@ namespace CPS_NoneDisplay.Data
                     switch (state)
                     {
                         case STATE.STATE_READ3:
-                            sppd = false;
+                            headerReceived = false;
                             times = 1;//用于某些只返回数据有效帧的情况
                             Composition_Package(read_cmd);
                             sp.Write(read_cmd, 0, read_cmd.Length);
@@ -880,7 +880,7 @@ namespace CPS_NoneDisplay.Data
                         case STATE.STATE_READ4:
                             {
                                 Thread.Sleep(40);
-                                if (sp.IsOpen && !sppd && sp.BytesToRead >= 6)
+                                if (sp.IsOpen && !headerReceived && sp.BytesToRead >= 6)
                                 {
                                     sp.Read(bufForReceiveData, 0, 1);
                                     if (bufForReceiveData[0] != 0x53)
@@ -890,14 +890,14 @@ namespace CPS_NoneDisplay.Data
                                     {
                                         sp.Read(bufForReceiveData, 2, 4);
                                         packetPageLen = bufForReceiveData[5];
-                                        sppd = true;
+                                        headerReceived = true;
                                     }
                                 }
                                 else
                                 {
                                     if (sp.IsOpen && sp.BytesToRead == 0)
                                         break;
-                                    if (!(sp.IsOpen && sppd))
+                                    if (!(sp.IsOpen && headerReceived))
                                         break;
                                 }
                                 if (single_comport == true && times == 1)
@@ -906,7 +906,7 @@ namespace CPS_NoneDisplay.Data
                                     {
                                         sp.Read(bufForReceiveData, 0, packetPageLen);
                                         times = 2;
-                                        sppd = false;
+                                        headerReceived = false;
                                     }
                                 }
                                 else if (!single_comport || times == 2)
@@ -949,7 +949,7 @@ namespace CPS_NoneDisplay.Data
                                                 // 0x40.
                                                 read_cmd[2] = (byte)(eepAddr);
                                                 read_cmd[3] = (byte)(eepAddr >> 8);
-                                                totel++;
+                                                progress++;
                                                 state = STATE.STATE_READ3;
                                             }
                                             else
@@ -986,7 +986,7 @@ namespace CPS_NoneDisplay.Data
                     switch (state)
                     {
                         case STATE.STATE_WRITE3:
-                            sppd = false;
+                            headerReceived = false;
                             times = 1;//用于某些只返回数据有效帧的情况
                             // Each write packet carries 8 bytes at payload index 6..13, with the
                             // checksum in byte 14. bufDataIdx moves forward when the packet is
@@ -1002,7 +1002,7 @@ namespace CPS_NoneDisplay.Data
                         case STATE.STATE_WRITE4:
                             {
                                 Thread.Sleep(40);
-                                if (sp.IsOpen && !sppd && sp.BytesToRead >= 6)
+                                if (sp.IsOpen && !headerReceived && sp.BytesToRead >= 6)
                                 {
                                     sp.Read(bufForReceiveData, 0, 1);
                                     if (bufForReceiveData[0] != 0x53)
@@ -1012,14 +1012,14 @@ namespace CPS_NoneDisplay.Data
                                     {
                                         sp.Read(bufForReceiveData, 2, 4);
                                         packetPageLen = bufForReceiveData[5];
-                                        sppd = true;
+                                        headerReceived = true;
                                     }
                                 }
                                 else
                                 {
                                     if (sp.IsOpen && sp.BytesToRead == 0)
                                         break;
-                                    if (!(sp.IsOpen && sppd))
+                                    if (!(sp.IsOpen && headerReceived))
                                         break;
                                 }
                                 if (single_comport == true && times == 1)
@@ -1029,7 +1029,7 @@ namespace CPS_NoneDisplay.Data
                                     {
                                         sp.Read(bufForReceiveData, 0, packetPageLen);
                                         times = 2;
-                                        sppd = false;
+                                        headerReceived = false;
                                     }
 
                                 }
@@ -1067,7 +1067,7 @@ namespace CPS_NoneDisplay.Data
                                                 }
                                                 write_cmd[2] = (byte)(eepAddr);
                                                 write_cmd[3] = (byte)(eepAddr >> 8);
-                                                totel++;
+                                                progress++;
                                                 state = STATE.STATE_WRITE3;
                                             }
                                             else
@@ -1110,7 +1110,7 @@ namespace CPS_NoneDisplay.Data
                     switch (state)
                     {
                         case STATE.STATE_WRITECODE1:
-                            sppd = false;
+                            headerReceived = false;
                             times = 1;//用于某些只返回数据有效帧的情况
                             sp.Write(searchCom_cmd, 0, searchCom_cmd.Length);
                             state = STATE.STATE_WRITECODE2;
@@ -1146,7 +1146,7 @@ namespace CPS_NoneDisplay.Data
                                 break;
                             }
                         case STATE.STATE_WRITECODE3:
-                            sppd = false;
+                            headerReceived = false;
                             times = 1;//用于某些只返回数据有效帧的情况
                             sp.Write(writeOpen_cmd, 0, writeOpen_cmd.Length);
                             state = STATE.STATE_WRITECODE4;
@@ -1183,7 +1183,7 @@ namespace CPS_NoneDisplay.Data
                                 break;
                             }
                         case STATE.STATE_WRITECODE5:
-                            sppd = false;
+                            headerReceived = false;
                             times = 1;//用于某些只返回数据有效帧的情况
                             sp.Write(writeColse_cmd, 0, writeColse_cmd.Length);
                             state = STATE.STATE_WRITECODE6;
@@ -1208,7 +1208,7 @@ namespace CPS_NoneDisplay.Data
                                 break;
                             }
                         case STATE.STATE_WRITECODE11:
-                            sppd = false;
+                            headerReceived = false;
                             times = 1;//用于某些只返回数据有效帧的情况
                             // The command is rebuilt from writePWD at send time, so the value
                             // readCode stored (or the user edited) is used.
@@ -1257,7 +1257,7 @@ namespace CPS_NoneDisplay.Data
                     switch (state)
                     {
                         case STATE.STATE_READCODE1:
-                            sppd = false;
+                            headerReceived = false;
                             times = 1;//用于某些只返回数据有效帧的情况
                             sp.Write(searchCom_cmd, 0, searchCom_cmd.Length);
                             state = STATE.STATE_READCODE2;
@@ -1284,7 +1284,7 @@ namespace CPS_NoneDisplay.Data
                                 break;
                             }
                         case STATE.STATE_READCODE3:
-                            sppd = false;
+                            headerReceived = false;
                             times = 1;//用于某些只返回数据有效帧的情况
                             sp.Write(readCode_cmd, 0, readCode_cmd.Length);
                             state = STATE.STATE_READCODE4;
@@ -1298,7 +1298,7 @@ namespace CPS_NoneDisplay.Data
                                 // there is no wait for more.
                                 if (sp.BytesToRead > 19)
                                 {
-                                    int a = sp.BytesToRead;
+                                    int buflenLocal = sp.BytesToRead;
                                     int i = 0;
                                     sp.Read(bufForReceiveData, 0, sp.BytesToRead);
                                     if (FormMain.Platform == 0 || FormMain.Platform == 2)
@@ -1319,7 +1319,7 @@ namespace CPS_NoneDisplay.Data
                                         FormMain.loginFlg = true;
                                     // The code is taken from index 1 up to the first non-printable
                                     // byte. For example, "1ABC\r\n" gives "ABC".
-                                    for (i = 1; i < a; i++)
+                                    for (i = 1; i < buflenLocal; i++)
                                     {
                                         if (bufForReceiveData[i] < 32 || bufForReceiveData[i] > 126)
                                             break;
@@ -1336,7 +1336,7 @@ namespace CPS_NoneDisplay.Data
                                 break;
                             }
                         case STATE.STATE_READCODE5:
-                            sppd = false;
+                            headerReceived = false;
                             times = 1;//用于某些只返回数据有效帧的情况
                             sp.Write(readPWD4_cmd, 0, readPWD4_cmd.Length);
                             state = STATE.STATE_READCODE6;
@@ -1348,12 +1348,12 @@ namespace CPS_NoneDisplay.Data
                                 Thread.Sleep(100);
                                 if (sp.BytesToRead > 0)
                                 {
-                                    int a = sp.BytesToRead;
+                                    int buflenLocal = sp.BytesToRead;
                                     int i = 0;
                                     sp.Read(bufForReceiveData, 0, sp.BytesToRead);
                                     // The password is everything before the first CR LF. Without
                                     // one, the whole reply is used, including a trailing lone CR.
-                                    for (i = 0; i < a; i++)
+                                    for (i = 0; i < buflenLocal; i++)
                                     {
                                         if (bufForReceiveData[i] == 0x0D)
                                         {
@@ -1763,35 +1763,35 @@ namespace CPS_NoneDisplay.Data
                 System.Text.Encoding.Unicode.GetBytes(appData.vfoChannelInfo.ChName).Length);
             System.Array.Copy(tempChannelNameArray, 0, bufDataApplication, VFOCHANNELOFFSET, tempChannelNameArray.Length);
 
-            byte[] temp = caculateFreqForTx(appData.vfoChannelInfo.RxFreq);
-            bufDataApplication[240] = temp[0];
-            bufDataApplication[241] = temp[1];
-            bufDataApplication[242] = temp[2];
-            bufDataApplication[243] = temp[3];
+            byte[] freq = caculateFreqForTx(appData.vfoChannelInfo.RxFreq);
+            bufDataApplication[240] = freq[0];
+            bufDataApplication[241] = freq[1];
+            bufDataApplication[242] = freq[2];
+            bufDataApplication[243] = freq[3];
 
-            temp = caculateFreqForTx(appData.vfoChannelInfo.TxFreq);
-            bufDataApplication[244] = temp[0];
-            bufDataApplication[245] = temp[1];
-            bufDataApplication[246] = temp[2];
-            bufDataApplication[247] = temp[3];
+            freq = caculateFreqForTx(appData.vfoChannelInfo.TxFreq);
+            bufDataApplication[244] = freq[0];
+            bufDataApplication[245] = freq[1];
+            bufDataApplication[246] = freq[2];
+            bufDataApplication[247] = freq[3];
 
             // The VFO offset is divided by 10000 before the MHz-to-Hz step. The text "6000" gives
             // 0.6, then 600000 Hz across four bytes at 248. The read side (caculateShiftFreq) only
             // decodes the low two bytes at 248.
-            double temp2 = double.Parse(appData.vfoChannelInfo.FreqErrFrequency) / 10000;
-            temp = caculateFreqForTx(temp2.ToString());
-            bufDataApplication[248] = temp[0];
-            bufDataApplication[249] = temp[1];
-            bufDataApplication[250] = temp[2];
-            bufDataApplication[251] = temp[3];
+            double shiftFreq = double.Parse(appData.vfoChannelInfo.FreqErrFrequency) / 10000;
+            freq = caculateFreqForTx(shiftFreq.ToString());
+            bufDataApplication[248] = freq[0];
+            bufDataApplication[249] = freq[1];
+            bufDataApplication[250] = freq[2];
+            bufDataApplication[251] = freq[3];
 
-            byte[] temp1 = caculateSubAudio(appData.vfoChannelInfo.RxCtsDcs);
-            bufDataApplication[252] = temp1[0];
-            bufDataApplication[253] = temp1[1];
+            byte[] sub = caculateSubAudio(appData.vfoChannelInfo.RxCtsDcs);
+            bufDataApplication[252] = sub[0];
+            bufDataApplication[253] = sub[1];
 
-            temp1 = caculateSubAudio(appData.vfoChannelInfo.TxCtsDcs);
-            bufDataApplication[254] = temp1[0];
-            bufDataApplication[255] = temp1[1];
+            sub = caculateSubAudio(appData.vfoChannelInfo.TxCtsDcs);
+            bufDataApplication[254] = sub[0];
+            bufDataApplication[255] = sub[1];
 
             bufDataApplication[256] = appData.vfoChannelInfo.TxDoubleToneStart;
             bufDataApplication[257] = appData.vfoChannelInfo.TxDoubleToneEnd;
@@ -1836,31 +1836,31 @@ namespace CPS_NoneDisplay.Data
                     System.Text.Encoding.Unicode.GetBytes(appData.channelInfo[i].ChName).Length);
                 System.Array.Copy(tempChannelNameArray, 0, bufDataApplication, CHANNELOFFSET + i * 40, tempChannelNameArray.Length);
 
-                temp = caculateFreqForTx(appData.channelInfo[i].RxFreq);
-                bufDataApplication[CHANNELOFFSET + i * 40 + 16] = temp[0];
-                bufDataApplication[CHANNELOFFSET + i * 40 + 17] = temp[1];
-                bufDataApplication[CHANNELOFFSET + i * 40 + 18] = temp[2];
-                bufDataApplication[CHANNELOFFSET + i * 40 + 19] = temp[3];
+                freq = caculateFreqForTx(appData.channelInfo[i].RxFreq);
+                bufDataApplication[CHANNELOFFSET + i * 40 + 16] = freq[0];
+                bufDataApplication[CHANNELOFFSET + i * 40 + 17] = freq[1];
+                bufDataApplication[CHANNELOFFSET + i * 40 + 18] = freq[2];
+                bufDataApplication[CHANNELOFFSET + i * 40 + 19] = freq[3];
 
-                temp = caculateFreqForTx(appData.channelInfo[i].TxFreq);
-                bufDataApplication[CHANNELOFFSET + i * 40 + 20] = temp[0];
-                bufDataApplication[CHANNELOFFSET + i * 40 + 21] = temp[1];
-                bufDataApplication[CHANNELOFFSET + i * 40 + 22] = temp[2];
-                bufDataApplication[CHANNELOFFSET + i * 40 + 23] = temp[3];
+                freq = caculateFreqForTx(appData.channelInfo[i].TxFreq);
+                bufDataApplication[CHANNELOFFSET + i * 40 + 20] = freq[0];
+                bufDataApplication[CHANNELOFFSET + i * 40 + 21] = freq[1];
+                bufDataApplication[CHANNELOFFSET + i * 40 + 22] = freq[2];
+                bufDataApplication[CHANNELOFFSET + i * 40 + 23] = freq[3];
 
-                temp = caculateFreqForTx(appData.channelInfo[i].FreqErrFrequency);
-                bufDataApplication[CHANNELOFFSET + i * 40 + 24] = temp[0];
-                bufDataApplication[CHANNELOFFSET + i * 40 + 25] = temp[1];
-                bufDataApplication[CHANNELOFFSET + i * 40 + 26] = temp[2];
-                bufDataApplication[CHANNELOFFSET + i * 40 + 27] = temp[3];
+                freq = caculateFreqForTx(appData.channelInfo[i].FreqErrFrequency);
+                bufDataApplication[CHANNELOFFSET + i * 40 + 24] = freq[0];
+                bufDataApplication[CHANNELOFFSET + i * 40 + 25] = freq[1];
+                bufDataApplication[CHANNELOFFSET + i * 40 + 26] = freq[2];
+                bufDataApplication[CHANNELOFFSET + i * 40 + 27] = freq[3];
 
-                temp1 = caculateSubAudio(appData.channelInfo[i].RxCtsDcs);
-                bufDataApplication[CHANNELOFFSET + i * 40 + 28] = temp1[0];
-                bufDataApplication[CHANNELOFFSET + i * 40 + 29] = temp1[1];
+                sub = caculateSubAudio(appData.channelInfo[i].RxCtsDcs);
+                bufDataApplication[CHANNELOFFSET + i * 40 + 28] = sub[0];
+                bufDataApplication[CHANNELOFFSET + i * 40 + 29] = sub[1];
 
-                temp1 = caculateSubAudio(appData.channelInfo[i].TxCtsDcs);
-                bufDataApplication[CHANNELOFFSET + i * 40 + 30] = temp1[0];
-                bufDataApplication[CHANNELOFFSET + i * 40 + 31] = temp1[1];
+                sub = caculateSubAudio(appData.channelInfo[i].TxCtsDcs);
+                bufDataApplication[CHANNELOFFSET + i * 40 + 30] = sub[0];
+                bufDataApplication[CHANNELOFFSET + i * 40 + 31] = sub[1];
 
                 bufDataApplication[CHANNELOFFSET + i * 40 + 32] = appData.channelInfo[i].TxDoubleToneStart;
                 bufDataApplication[CHANNELOFFSET + i * 40 + 33] = appData.channelInfo[i].TxDoubleToneEnd;

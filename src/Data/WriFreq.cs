@@ -39,7 +39,7 @@ namespace CPS_NoneDisplay.Data
         /// True once a frame's header and length byte have been read; later passes then only wait
         /// for the payload.
         /// </summary>
-        private bool sppd = false;  			//接收到包头 SYXX		
+        private bool headerReceived = false;  			//接收到包头 SYXX		
         private int packetPageLen = 0;		    //包的长度
         /// <summary>
         /// Frame counter for single_comport mode: 1 waits for a frame to discard, 2 for the frame
@@ -155,12 +155,12 @@ namespace CPS_NoneDisplay.Data
         private int CurrentPortIdx = 0;
         private int Traversal_num = 0;
         private bool Traversal_flg = false;
-        public int totel1 = 96;
-        public int totel2 = 48;
+        public int writeProgressMax = 96;
+        public int readProgressMax = 48;
         /// <summary>
         /// Counts acknowledged blocks except the last: 46 for a full read.
         /// </summary>
-        public int totel = 0;
+        public int progress = 0;
 
         /// <summary>
         /// 带表参构造函数
@@ -491,7 +491,7 @@ namespace CPS_NoneDisplay.Data
                     switch (state)
                     {
                         case STATE.STATE_READ1://发送握手命令 
-                            sppd = false; times = 1;
+                            headerReceived = false; times = 1;
                             // Plain-text handshake outside the framed protocol, sent without a
                             // checksum.
                             sp.Write(handshake_cmd, 0, handshake_cmd.Length);
@@ -536,7 +536,7 @@ namespace CPS_NoneDisplay.Data
                     switch (state)
                     {
                         case STATE.STATE_PWD1://验证客户写密码
-                            sppd = false; times = 1;
+                            headerReceived = false; times = 1;
                             // The length byte counts the subcommand, the password bytes and the
                             // checksum, hence + 2. Being one byte, it only holds for passwords of
                             // up to 253 ASCII bytes.
@@ -559,10 +559,10 @@ namespace CPS_NoneDisplay.Data
                         case STATE.STATE_PWD2://验证是否正确
                             // A frame is taken in two passes. The first pass waits until six bytes
                             // are buffered, reads the two header bytes and the four after them,
-                            // the last of which is the length, and sets sppd. Later passes skip
+                            // the last of which is the length, and sets headerReceived. Later passes skip
                             // this and wait until packetPageLen more bytes are buffered. A byte other than 0x53 is dropped, so stray
                             // bytes before a frame are skipped one per pass.
-                            if (sp.IsOpen && sppd == false && sp.BytesToRead >= 6)
+                            if (sp.IsOpen && headerReceived == false && sp.BytesToRead >= 6)
                             {
                                 sp.Read(bufForReceiveData, 0, 1);
                                 if (bufForReceiveData[0] != 0x53)
@@ -574,11 +574,11 @@ namespace CPS_NoneDisplay.Data
                                 {
                                     sp.Read(bufForReceiveData, 2, 4);   //读
                                     packetPageLen = bufForReceiveData[5];
-                                    sppd = true;
+                                    headerReceived = true;
                                 }
                             }
                             else if (sp.IsOpen && sp.BytesToRead == 0) { break; }
-                            else if (!(sp.IsOpen && sppd == true)) { break; }
+                            else if (!(sp.IsOpen && headerReceived == true)) { break; }
                             // When single_comport is set, the first frame after each send is read
                             // at offset 0 and thrown away, and only the second is checked; times
                             // goes back to 1 on every send. With it clear, as initialised, the
@@ -589,7 +589,7 @@ namespace CPS_NoneDisplay.Data
                                 {
                                     sp.Read(bufForReceiveData, 0, packetPageLen);
                                     times = 2;
-                                    sppd = false;
+                                    headerReceived = false;
                                 }
                             }
                             else if (!single_comport || times == 2)
@@ -640,7 +640,7 @@ namespace CPS_NoneDisplay.Data
                             }
                             break;
                         case STATE.STATE_PWD3://写新的密码
-                            sppd = false; times = 1;
+                            headerReceived = false; times = 1;
                             // A fresh list is built here, so this send does not depend on the trim
                             // in STATE_PWD1.
                             customerPwd_cmd = new List<byte>{0x53, 0x59, 0x00, 0x00, 0x69};//验证开机密码命令
@@ -656,7 +656,7 @@ namespace CPS_NoneDisplay.Data
                             flagRetry = false;
                             break;
                         case STATE.STATE_PWD4://验证是否正确
-                            if (sp.IsOpen && sppd == false && sp.BytesToRead >= 6)
+                            if (sp.IsOpen && headerReceived == false && sp.BytesToRead >= 6)
                             {
                                 sp.Read(bufForReceiveData, 0, 1);
                                 if (bufForReceiveData[0] != 0x53)
@@ -668,18 +668,18 @@ namespace CPS_NoneDisplay.Data
                                 {
                                     sp.Read(bufForReceiveData, 2, 4);   //读
                                     packetPageLen = bufForReceiveData[5];
-                                    sppd = true;
+                                    headerReceived = true;
                                 }
                             }
                             else if (sp.IsOpen && sp.BytesToRead == 0) { break; }
-                            else if (!(sp.IsOpen && sppd == true)) { break; }
+                            else if (!(sp.IsOpen && headerReceived == true)) { break; }
                             if (single_comport && times == 1)
                             {
                                 if (sp.BytesToRead >= packetPageLen)
                                 {
                                     sp.Read(bufForReceiveData, 0, packetPageLen);
                                     times = 2;
-                                    sppd = false;
+                                    headerReceived = false;
                                 }
                             }
                             else if (!single_comport || times == 2)
@@ -724,7 +724,7 @@ namespace CPS_NoneDisplay.Data
                     switch (state)
                     {
                         case STATE.STATE_MODEL1://读机型1
-                            sppd = false; times = 1;
+                            headerReceived = false; times = 1;
                             Composition_Package(read_Model_cmd);
                             sp.Write(read_Model_cmd, 0, read_Model_cmd.Length);
                             state = STATE.STATE_MODEL2;
@@ -732,7 +732,7 @@ namespace CPS_NoneDisplay.Data
                             flagRetry = false;
                             break;
                         case STATE.STATE_MODEL2://验证是否正确
-                            if (sp.IsOpen && sppd == false && sp.BytesToRead >= 6)
+                            if (sp.IsOpen && headerReceived == false && sp.BytesToRead >= 6)
                             {
                                 sp.Read(bufForReceiveData, 0, 1);
                                 if (bufForReceiveData[0] != 0x53)
@@ -744,18 +744,18 @@ namespace CPS_NoneDisplay.Data
                                 {
                                     sp.Read(bufForReceiveData, 2, 4);   //读
                                     packetPageLen = bufForReceiveData[5];
-                                    sppd = true;
+                                    headerReceived = true;
                                 }
                             }
                             else if (sp.IsOpen && sp.BytesToRead == 0) { break; }
-                            else if (!(sp.IsOpen && sppd == true)) { break; }
+                            else if (!(sp.IsOpen && headerReceived == true)) { break; }
                             if (single_comport && times == 1)
                             {
                                 if (sp.BytesToRead >= packetPageLen)
                                 {
                                     sp.Read(bufForReceiveData, 0, packetPageLen);
                                     times = 2;
-                                    sppd = false;
+                                    headerReceived = false;
                                 }
                             }
                             else if (!single_comport || times == 2)
@@ -811,7 +811,7 @@ namespace CPS_NoneDisplay.Data
                             }
                             break;
                         case STATE.STATE_MODEL3:
-                            sppd = false; times = 1;
+                            headerReceived = false; times = 1;
                             Composition_Package(read_Version_cmd);
                             sp.Write(read_Version_cmd, 0, read_Version_cmd.Length);
                             state = STATE.STATE_MODEL4;
@@ -819,7 +819,7 @@ namespace CPS_NoneDisplay.Data
                             flagRetry = false;
                             break;
                         case STATE.STATE_MODEL4://验证是否正确
-                            if (sp.IsOpen && sppd == false && sp.BytesToRead >= 6)
+                            if (sp.IsOpen && headerReceived == false && sp.BytesToRead >= 6)
                             {
                                 sp.Read(bufForReceiveData, 0, 1);
                                 if (bufForReceiveData[0] != 0x53)
@@ -831,18 +831,18 @@ namespace CPS_NoneDisplay.Data
                                 {
                                     sp.Read(bufForReceiveData, 2, 4);   //读
                                     packetPageLen = bufForReceiveData[5];
-                                    sppd = true;
+                                    headerReceived = true;
                                 }
                             }
                             else if (sp.IsOpen && sp.BytesToRead == 0) { break; }
-                            else if (!(sp.IsOpen && sppd == true)) { break; }
+                            else if (!(sp.IsOpen && headerReceived == true)) { break; }
                             if (single_comport && times == 1)
                             {
                                 if (sp.BytesToRead >= packetPageLen)
                                 {
                                     sp.Read(bufForReceiveData, 0, packetPageLen);
                                     times = 2;
-                                    sppd = false;
+                                    headerReceived = false;
                                 }
                             }
                             else if (!single_comport || times == 2)
@@ -887,7 +887,7 @@ namespace CPS_NoneDisplay.Data
                     {
                         case STATE.STATE_END1:
                             Thread.Sleep(10); //间隔10MS
-                            sppd = false; times = 1;
+                            headerReceived = false; times = 1;
                             sp.Write(finish_cmd, 0, finish_cmd.Length);
                             state = STATE.STATE_END2;
                             timesForRetry = 3;
@@ -920,7 +920,7 @@ namespace CPS_NoneDisplay.Data
                     {
                         case STATE.STATE_END1:
                             Thread.Sleep(10); //间隔10MS
-                            sppd = false; times = 1;
+                            headerReceived = false; times = 1;
                             sp.Write(rst_cmd, 0, rst_cmd.Length);
                             state = STATE.STATE_END2;
                             timesForRetry = 3;
@@ -951,7 +951,7 @@ namespace CPS_NoneDisplay.Data
                     switch (state)
                     {
                         case STATE.STATE_READ3://发送读命令
-                            sppd = false; times = 1;
+                            headerReceived = false; times = 1;
                             Composition_Package(read_cmd);
                             sp.Write(read_cmd, 0, read_cmd.Length);
                             state = STATE.STATE_READ4;
@@ -960,7 +960,7 @@ namespace CPS_NoneDisplay.Data
                             break;
                         case STATE.STATE_READ4://接受数据
                             Thread.Sleep(40);
-                            if (sp.IsOpen && sppd == false && sp.BytesToRead >= 6)
+                            if (sp.IsOpen && headerReceived == false && sp.BytesToRead >= 6)
                             {
                                 sp.Read(bufForReceiveData, 0, 1);
                                 if (bufForReceiveData[0] != 0x53)
@@ -972,18 +972,18 @@ namespace CPS_NoneDisplay.Data
                                 {
                                     sp.Read(bufForReceiveData, 2, 4);   //读
                                     packetPageLen = bufForReceiveData[5];
-                                    sppd = true;
+                                    headerReceived = true;
                                 }
                             }
                             else if (sp.IsOpen && sp.BytesToRead == 0) { break; }
-                            else if (!(sp.IsOpen && sppd == true)) { break; }
+                            else if (!(sp.IsOpen && headerReceived == true)) { break; }
                             if (single_comport && times == 1)
                             {
                                 if (sp.BytesToRead >= packetPageLen)
                                 {
                                     sp.Read(bufForReceiveData, 0, packetPageLen);
                                     times = 2;
-                                    sppd = false;
+                                    headerReceived = false;
                                 }
                             }
                             else if (!single_comport || times == 2)
@@ -1010,7 +1010,7 @@ namespace CPS_NoneDisplay.Data
                                             eepAddr += 16;
                                             // Device addresses 128 to 223 are not read. With
                                             // 16-byte blocks the read covers 64 to 127 (4 blocks)
-                                            // and 224 to 911 (43 blocks), 47 in all, so totel
+                                            // and 224 to 911 (43 blocks), 47 in all, so progress
                                             // reaches 46.
                                             if (eepAddr == 128)
                                             {
@@ -1020,7 +1020,7 @@ namespace CPS_NoneDisplay.Data
 
                                             read_cmd[2] = (byte)(eepAddr & 0x00ff);
                                             read_cmd[3] = (byte)(eepAddr >> 8);
-                                            totel++; //总共进度
+                                            progress++; //总共进度
                                             state = STATE.STATE_READ3;
                                         }
                                         else
@@ -1057,7 +1057,7 @@ namespace CPS_NoneDisplay.Data
                     switch (state)
                     {
                         case STATE.STATE_WRITE3:
-                            sppd = false; times = 1;
+                            headerReceived = false; times = 1;
                             // The 8 bytes are taken at bufDataIdx, and bufDataIdx moves on before
                             // the reply arrives; eepAddr moves only when the reply is accepted.
                             Array.Copy(bufDataApplication, bufDataIdx, write_cmd, 6, 8);
@@ -1070,7 +1070,7 @@ namespace CPS_NoneDisplay.Data
                             break;
                         case STATE.STATE_WRITE4:
                             Thread.Sleep(40);
-                            if (sp.IsOpen && sppd == false && sp.BytesToRead >= 6)
+                            if (sp.IsOpen && headerReceived == false && sp.BytesToRead >= 6)
                             {
                                 sp.Read(bufForReceiveData, 0, 1);
                                 if (bufForReceiveData[0] != 0x53)
@@ -1082,18 +1082,18 @@ namespace CPS_NoneDisplay.Data
                                 {
                                     sp.Read(bufForReceiveData, 2, 4);   //读
                                     packetPageLen = bufForReceiveData[5];
-                                    sppd = true;
+                                    headerReceived = true;
                                 }
                             }
                             else if (sp.IsOpen && sp.BytesToRead == 0) { break; }
-                            else if (!(sp.IsOpen && sppd == true)) { break; }
+                            else if (!(sp.IsOpen && headerReceived == true)) { break; }
                             if (single_comport && times == 1)
                             {
                                 if (sp.BytesToRead >= packetPageLen)
                                 {
                                     sp.Read(bufForReceiveData, 0, packetPageLen);
                                     times = 2;
-                                    sppd = false;
+                                    headerReceived = false;
                                 }
                             }
                             else if (!single_comport || times == 2)
@@ -1143,9 +1143,9 @@ namespace CPS_NoneDisplay.Data
                                             // sent as 0x88 then 0x03.
                                             write_cmd[2] = (byte)(eepAddr & 0x00ff);
                                             write_cmd[3] = (byte)(eepAddr >> 8);
-                                            // totel counts acknowledged blocks except the last: 92
+                                            // progress counts acknowledged blocks except the last: 92
                                             // for a full write, 85 for analog, 0 for NET.
-                                            totel++;
+                                            progress++;
                                             state = STATE.STATE_WRITE3;
                                         }
                                         else
@@ -1194,7 +1194,7 @@ namespace CPS_NoneDisplay.Data
                     switch (state)
                     {
                         case STATE.STATE_WRITECODE1:
-                            sppd = false; times = 1;
+                            headerReceived = false; times = 1;
                             //写工厂机码
                             sp.Write(searchCom_cmd, 0, searchCom_cmd.Length);
                             state = STATE.STATE_WRITECODE2;
@@ -1229,7 +1229,7 @@ namespace CPS_NoneDisplay.Data
                             break;
 
                         case STATE.STATE_WRITECODE3:
-                            sppd = false; times = 1;
+                            headerReceived = false; times = 1;
                             //写工厂机码
                             sp.Write(writeOpen_cmd, 0, writeOpen_cmd.Length);
                             state = STATE.STATE_WRITECODE4;
@@ -1268,7 +1268,7 @@ namespace CPS_NoneDisplay.Data
 
                             break;
                         case STATE.STATE_WRITECODE5:
-                            sppd = false; times = 1;
+                            headerReceived = false; times = 1;
                             //关闭工厂机屏蔽
                             sp.Write(writeColse_cmd, 0, writeColse_cmd.Length);
                             state = STATE.STATE_WRITECODE6;
@@ -1291,7 +1291,7 @@ namespace CPS_NoneDisplay.Data
                             }
                             break;
                         case STATE.STATE_WRITECODE11:
-                            sppd = false; times = 1;
+                            headerReceived = false; times = 1;
                             //写工厂机码
                             OpenWrite = Encoding.ASCII.GetBytes("AT+XYACCOUNT=4,"
                                                         + FormMain.writePWD + "\r\n");//公司开机密码：开机码输入命令
@@ -1343,7 +1343,7 @@ namespace CPS_NoneDisplay.Data
                     switch (state)
                     {
                         case STATE.STATE_READCODE1:
-                            sppd = false; times = 1;
+                            headerReceived = false; times = 1;
                             //发搜索命令
                             sp.Write(searchCom_cmd, 0, searchCom_cmd.Length);
                             state = STATE.STATE_READCODE2;
@@ -1371,7 +1371,7 @@ namespace CPS_NoneDisplay.Data
                             break;
 
                         case STATE.STATE_READCODE3:
-                            sppd = false; times = 1;
+                            headerReceived = false; times = 1;
                             //发读码命令
                             sp.Write(readCode_cmd, 0, readCode_cmd.Length);
                             state = STATE.STATE_READCODE4;
@@ -1425,7 +1425,7 @@ namespace CPS_NoneDisplay.Data
                             }
                             break;
                         case STATE.STATE_READCODE5:
-                            sppd = false; times = 1;
+                            headerReceived = false; times = 1;
                             //发读码命令
                             sp.Write(readPWD4_cmd, 0, readPWD4_cmd.Length);
                             state = STATE.STATE_READCODE6;
