@@ -559,9 +559,10 @@ namespace CPS_NoneDisplay.Data
                         case STATE.STATE_PWD2://验证是否正确
                             // A frame is taken in two passes. The first pass waits until six bytes
                             // are buffered, reads the two header bytes and the four after them,
-                            // the last of which is the length, and sets headerReceived. Later passes skip
-                            // this and wait until packetPageLen more bytes are buffered. A byte other than 0x53 is dropped, so stray
-                            // bytes before a frame are skipped one per pass.
+                            // the last of which is the length, and sets headerReceived. Later
+                            // passes skip this and wait until packetPageLen more bytes are
+                            // buffered. A byte other than 0x53 is dropped, so stray bytes before a
+                            // frame are skipped one per pass.
                             if (sp.IsOpen && headerReceived == false && sp.BytesToRead >= 6)
                             {
                                 sp.Read(bufForReceiveData, 0, 1);
